@@ -76,6 +76,18 @@ public class MobileNotifcations : MonoBehaviour
 
     public void OrderExpire(float time, string item)
     {
+        if (time <= warningOnOrderExprireTime)
+            return;
+        if (!Manager.Instance.Initialized)
+            Manager.Instance.Initialize(false);
+        Manager.Instance.ScheduleNotification((int)time - warningOnOrderExprireTime,
+        "Order running out!",
+        "The order for " + item + " is about to expire!",
+        2,
+        new Dictionary<string, string>(),
+        "order",
+        -1,
+        null);
     }
 
     public void CancelOrderExpire()

@@ -42,6 +42,11 @@ public class TimeSimulation : MonoBehaviour
         get { return instance; }
     }
 
+    private void Awake()
+    {
+        instance = this;
+    }
+
     public void SetData(TimeSpan timeToSimulate, List<SavedActiveDesign> designs, List<string> queue, Order activeOrder, bool appStart)
     {
         this.timeSpan = timeToSimulate;

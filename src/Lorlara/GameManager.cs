@@ -395,6 +395,7 @@ namespace Lorlara
                 Station.stationQueues = new Dictionary<StationType, System.Collections.Generic.Queue<ActiveDesign>>();
                 ActiveDesign.DeleteAllActiveDesigns();
                 SellStation.displays = new List<Display>();
+                Queue.queueSize = 0;
                 SceneManager.LoadScene(0);
             }
             else
@@ -477,7 +478,8 @@ namespace Lorlara
 
         public void AddXp(int amount)
         {
-
+            xp += amount;
+            userInterface.SetXp(xp);
         }
 
         /// <summary>
@@ -887,6 +889,7 @@ namespace Lorlara
 
         public void CompletePurchase(string itemName, int price, int tip)
         {
+            userInterface.CompletePurchase(itemName, price, tip);
         }
 
         /// <summary>
@@ -1102,8 +1105,9 @@ namespace Lorlara
         private void RefreshNotificationLoop()
         {
             if (tapPowerNoteLoop != null) StopCoroutine(tapPowerNoteLoop);
-            tapPowerWait = new WaitUntil(() => { return (HasCoins(GetNextTapBoost()) && HasUnlockedNextTapBoost()); });
-            tapPowerStopWait = new WaitUntil(() => { return (!HasCoins(GetNextTapBoost()) || !HasUnlockedNextTapBoost()); });
+            tapPowerWait = new WaitUntil(() => { return (HasCoins(CostOfNextTapPower()) && HasUnlockedNextTapBoost()); });
+            tapPowerStopWait = new WaitUntil(() => { return (!HasCoins(CostOfNextTapPower()) || !HasUnlockedNextTapBoost()); });
+            tapPowerNoteLoop = StartCoroutine(TapPowerNotification());
         }
 
         private IEnumerator TapPowerNotification()

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine's Canvas: the root of a UI tree (found with GetComponentInParent).
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
+    }
+}

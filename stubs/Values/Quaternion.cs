@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine's Quaternion: only the identity rotation is used (Instantiate at a position).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Quaternion
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+    }
+}
