@@ -10,6 +10,7 @@ namespace Lorlara {
         Knit,
         QA,
         Prepare,
-        Sell
+        Sell,
+        Unassigned
     }
 }

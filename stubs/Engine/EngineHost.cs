@@ -116,6 +116,8 @@ namespace UnityEngine
                     continue;
                 if (c.waitingFor is WaitForSeconds w && clock < c.yieldTime + w.seconds - 1e-6)
                     continue;
+                if (c.waitingFor is CustomYieldInstruction custom && Keeps(c, custom))
+                    continue;
                 Step(c);
             }
             coroutines.RemoveAll(c => c.done);
@@ -469,7 +471,7 @@ namespace UnityEngine
                     Finish(c);
                     return;
                 }
-                if (yielded is IEnumerator nested)
+                if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction))
                     yielded = StartCoroutine(c.owner, nested);
                 if (yielded is Coroutine child)
                 {
@@ -483,6 +485,21 @@ namespace UnityEngine
                 c.yieldFrame = frame;
                 c.yieldTime = clock;
                 return;
+            }
+        }
+
+        /// A WaitUntil or WaitWhile is first asked on the frame after its yield, as in the engine.
+        private static bool Keeps(Coroutine c, CustomYieldInstruction custom)
+        {
+            try
+            {
+                return custom.keepWaiting;
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                Finish(c);
+                return true;
             }
         }
 
