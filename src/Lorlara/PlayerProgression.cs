@@ -132,10 +132,10 @@ public class PlayerProgression : MonoBehaviour
         characterSelection.SetActive(false);
         levelUpButtons.SetActive(false);
         buttonCurrency.SetActive(false);
-        // Level icons are found by tag at hide time, so only icons active right now are collected;
+        // Level icons are found by tag at the first hide, so only icons active right now are collected;
         // FindGameObjectsWithTag skips inactive objects. Icons hidden here stay in this array for
-        // later unlocking.
-        lvlIcons = GameObject.FindGameObjectsWithTag("LevelIcon");
+        // later unlocking, so a later hide keeps it.
+        lvlIcons = lvlIcons ?? GameObject.FindGameObjectsWithTag("LevelIcon");
         HideLvlIcons();
     }  
 
