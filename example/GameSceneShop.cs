@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Lorlara.UI;
@@ -60,6 +61,7 @@ namespace Lorlara.Host
                 pulses[i].startColour = Color.white;
                 pulses[i].endColour = new Color(1f, 0.9f, 0.5f);
             }
+            Status("boosts", () => !window.activeInHierarchy ? null : string.Join(" ", slots.Select(s => s.transform.GetChild(0).GetComponent<Image>().sprite.name)));
             Set(charTab, "boost1", slots[0]);
             Set(charTab, "boost2", slots[1]);
             charTab.boostPrompt1 = pulses[0];
@@ -141,7 +143,9 @@ namespace Lorlara.Host
             Set(inv, "description", Txt(name + "Description", b.transform));
             Set(inv, "cost", Txt(name + "Cost", b.transform));
             Set(inv, "currencyIcon", Img(name + "Coin", b.transform, "icon_coin").gameObject);
-            Set(inv, "lockCover", Img(name + "Locked", b.transform, "icon_lock").gameObject);
+            Image cover = Img(name + "Locked", b.transform, "icon_lock");
+            Txt(name + "LockedText", cover.transform, "LOCKED");
+            Set(inv, "lockCover", cover.gameObject);
             return b;
         }
 
@@ -250,6 +254,9 @@ namespace Lorlara.Host
                 Text message = Txt(rows[i] + "StoreMessage", row.transform);
                 message.gameObject.SetActive(false);
                 GameObject locked = Img(rows[i] + "StoreLocked", row.transform, "icon_lock").gameObject;
+                Txt(rows[i] + "StoreLockedText", locked.transform, "LOCKED");
+                Covers[coin] = locked;
+                Covers[button] = locked;
                 Set(shop, fieldNames[i] + "Coin", coin);
                 Set(shop, fieldNames[i] + "CoinCost", Txt(rows[i] + "UpgradeCoinsCost", coin.transform));
                 Set(shop, fieldNames[i] + "Button", button);

@@ -76,8 +76,8 @@ namespace Lorlara.Host
 
             // Production queue: slot 1 shows, each unlocked slot reveals the next.
             queueBar = Watch(Ui("QueueBar", hud));
-            int[] costs = { 0, 0, 250, 20, 1000 };
-            Currency[] currencies = { Currency.Coins, Currency.Coins, Currency.Coins, Currency.Buttons, Currency.Coins };
+            int[] costs = { 0, 0, 20, 250, 1000 };
+            Currency[] currencies = { Currency.Coins, Currency.Coins, Currency.Buttons, Currency.Coins, Currency.Coins };
             queueSlots = new Queue[costs.Length];
             for (int i = 0; i < costs.Length; i++)
             {
@@ -168,7 +168,9 @@ namespace Lorlara.Host
             options.minFxVol = -30;
             options.maxMusicVol = 0;
             options.maxFxVol = 0;
-            options.mixer = new AudioMixer();
+            AudioMixer mixer = options.mixer = new AudioMixer();
+            Status("sound", () => !optionsWindow.activeInHierarchy ? null : string.Join(", ", new[] { "MusicVol", "FxVol" }.Select(p =>
+                p + " " + (mixer.GetFloat(p, out float db) ? db.ToString("0.#") + " dB" : "unset"))));
 
             GameObject achievementsWindow = Win("AchievementsWindow", canvas);
             Txt("AchievementsTitle", achievementsWindow.transform, "ACHIEVEMENTS");
@@ -347,6 +349,9 @@ namespace Lorlara.Host
             // The reward for coming back after a day, shown before the time-away popup.
             rewardPopup = Win("RewardPopup", canvas);
             dailyReward = rewardPopup.AddComponent<DailyRewardDisplay>();
+            // The login state as the game is opened: first, early (same day) or on time (a new day).
+            LoginState login = rewardPopup.AddComponent<DailyReward>().GetLoginType();
+            Status("login", () => login.ToString());
             dailyReward.rewardTextDisplay = Txt("RewardText", rewardPopup.transform);
             dailyReward.rewardIconRoot = Ui("RewardIcons", rewardPopup.transform);
             Btn("RewardClose", rewardPopup.transform, "OK", () =>

@@ -278,7 +278,9 @@ namespace Lorlara.Host
             Set(orders, "orderInProgressTab", inProgress);
             Set(orders, "orderCompleteTab", complete);
             Set(orders, "orderWaitingTab", waiting);
-            Set(orders, "designIcon", Img("OrderInIcon", orderIn.transform));
+            Image orderIcon = Img("OrderInIcon", orderIn.transform);
+            Set(orders, "designIcon", orderIcon);
+            Status("order", () => orderIcon.gameObject.activeInHierarchy && orderIcon.sprite ? orderIcon.sprite.name : null);
             Set(orders, "orderAmountNeeded", Txt("OrderInAmount", orderIn.transform));
             Set(orders, "orderPrice", Txt("OrderInReward", orderIn.transform));
             Set(orders, "timeToCompleteWholeOrder", Txt("OrderInTime", orderIn.transform));

@@ -117,6 +117,11 @@ namespace Lorlara.Host
                             Console.WriteLine(arg + " is not clickable.");
                             return;
                         }
+                        if (Kit.Covered(b))
+                        {
+                            Console.WriteLine(arg + " is not clickable now (locked).");
+                            return;
+                        }
                         if (!EngineHost.Click(b))
                         {
                             Console.WriteLine(arg + " is not clickable now (" + (b.gameObject.activeInHierarchy ? "disabled" : "hidden") + ").");

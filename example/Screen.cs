@@ -116,6 +116,9 @@ namespace Lorlara.Host
             string windows = string.Join(", ", Kit.Watched.Where(w => w && w.activeInHierarchy).Select(Label));
             Console.WriteLine("open: " + (windows.Length == 0 ? "(none)" : windows));
             Console.WriteLine(Balances());
+            // What the phone would show later: the local notifications the game has scheduled.
+            Console.WriteLine("scheduled: " + string.Join(", ", UTNotifications.Manager.Instance.Scheduled.Select(n =>
+                n.title + " (" + NumberDisplay.GetTimeFormat((float)(n.dueTime - DateTime.Now).TotalSeconds, true) + ")").DefaultIfEmpty("(none)")));
         }
 
         /// The buttons that take a click now and the objects that take a tap.
@@ -123,7 +126,7 @@ namespace Lorlara.Host
         {
             NameNewObjects();
             IEnumerable<GameObject> shown = EngineHost.AllObjects().Where(g => g.activeInHierarchy);
-            Console.WriteLine("clickable: " + string.Join(", ", shown.Where(g => g.GetComponent<Button>() is Button b && b.enabled && b.interactable).Select(Label)));
+            Console.WriteLine("clickable: " + string.Join(", ", shown.Where(g => g.GetComponent<Button>() is Button b && b.enabled && b.interactable && !Kit.Covered(b)).Select(Label)));
             Console.WriteLine("tappable: " + string.Join(", ", shown.Where(g => g.GetComponent<Collider2D>() is Collider2D c && c.enabled).Select(Label)));
         }
 

@@ -94,7 +94,7 @@ public class Orders : MonoBehaviour
     void Start()
     {
         CheckIfCanTakeOrders();
-        MobileNotifcations.instance.NewOrder(timeUntilNextOrder); 
+        if (canTakeOrders) MobileNotifcations.instance.NewOrder(timeUntilNextOrder);
     }
 
     public void BoxTapped()
@@ -156,7 +156,7 @@ public class Orders : MonoBehaviour
         {
             activeOrder.timeRemaining -= timeToAdd;
         }
-        else
+        else if (canTakeOrders)
         {
             timeUntilNextOrder -= timeToAdd;
             MobileNotifcations.instance.NewOrder(timeUntilNextOrder);
@@ -304,6 +304,7 @@ public class Orders : MonoBehaviour
     {
         yield return new WaitForSeconds(GameManager.Instance.Settings.ItemThrowTime);
         activeOrder.completed = true;
+        MobileNotifcations.instance.CancelOrderExpire();
 
         boxText.text = string.Format("Order Completed!");
         touchPrompt.SetActive(true);

@@ -310,7 +310,10 @@ namespace Lorlara
             userInterface.SetWool(WoolType.SuperFineWool, superFineWool);
             userInterface.SetWool(WoolType.Silk, silk);
 
+            // The designer replays the saved unlocks and research, whose xp the saved xp holds already.
+            int loadedXp = xp;
             designer.SetupDesigner();
+            if (persistence.GameLoadedCorrectly) { xp = loadedXp; userInterface.SetXp(xp); }
             characters.SetupCharacters();
 
             timeSimulation.SimulateTime(true);
@@ -800,7 +803,10 @@ namespace Lorlara
         {
             if (productionQueue.Count > designId)
             {
+                ActiveDesign refunded = productionQueue[designId];
                 productionQueue.RemoveAt(designId);
+                // The wool spent on the item comes back, even over the store's cap.
+                AddWoolOverLimit(refunded.Design.WoolType, refunded.Design.WoolCost);
                 userInterface.UpdateQueue(productionQueue);
                 designer.RefreshDesigner();
             }

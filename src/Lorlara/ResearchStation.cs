@@ -45,7 +45,7 @@ namespace Lorlara
 
                 activeWorker.Tapped();
 
-                AchievementManager.instance.UpdatedValues(AchievementValues.Taps, 1f);
+                AchievementManager.instance.UpdatedValues(AchievementValues.Taps, 1f, true);
             }
             else if (IsIdle() && Station.StationQueue(stationType).Count >= 1)
             {

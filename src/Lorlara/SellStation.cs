@@ -208,7 +208,7 @@ namespace Lorlara
             StartCoroutine(CustomerTalk());
 
             // Achievements
-            AchievementManager.instance.UpdatedValues(AchievementValues.ItemsSold, soldItemsAmount);
+            AchievementManager.instance.UpdatedValues(AchievementValues.ItemsSold, soldItemsAmount, true);
 
             // Counter animation.
             activeWorker.PlayWorkAnimationForTime(2);

@@ -41,7 +41,7 @@ namespace Lorlara
 
                 FXPooling.instance.CallEffect(FXType.Tap, activeWorker.transform.position);
 
-                AchievementManager.instance.UpdatedValues(AchievementValues.Taps, 1f);
+                AchievementManager.instance.UpdatedValues(AchievementValues.Taps, 1f, true);
             }
             else if (IsIdle() && GameManager.Instance.ProductionQueue.Count > 0 && !yielding)
             {

@@ -502,7 +502,8 @@ namespace Lorlara.UI
             this.shopButton.SetActive(!hide);
             this.woolIcons.SetActive(!hide);
             this.packIcons.SetActive(!hide);
-            this.boostButton.SetActive(!hide);
+            // Only hidden here: AdCanvas.CheckCondition shows it again, on the next save, when the boost is offered.
+            if (hide) this.boostButton.SetActive(false);
         }
 
         public void ShowUI(UIKey key)
