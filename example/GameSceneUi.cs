@@ -353,7 +353,9 @@ namespace Lorlara.Host
             LoginState login = rewardPopup.AddComponent<DailyReward>().GetLoginType();
             Status("login", () => login.ToString());
             dailyReward.rewardTextDisplay = Txt("RewardText", rewardPopup.transform);
-            dailyReward.rewardIconRoot = Ui("RewardIcons", rewardPopup.transform);
+            GameObject gifts = dailyReward.rewardIconRoot = Ui("RewardIcons", rewardPopup.transform);
+            Status("gift", () => !gifts.activeInHierarchy ? null : string.Join(" ", Enumerable.Range(0, gifts.transform.childCount)
+                .Select(i => gifts.transform.GetChild(i).GetComponent<Image>().sprite.name)));
             Btn("RewardClose", rewardPopup.transform, "OK", () =>
             {
                 rewardPopup.SetActive(false);

@@ -9,8 +9,8 @@ namespace Lorlara.Tests
     /// </summary>
     public class OrdersAndServicesTests
     {
-        /// One item made by hand: shear, produce, then spin, dye, knit and QA, and the brother sells.
-        static string[] Make(string design, int taps) => Play.Join("tap Sheep1", "click DesignButton", "click " + design,
+        /// One item made by hand: shear, open the designer (past a new-design popup), produce, spin, dye, knit, QA, sell.
+        static string[] Make(string design, int taps) => Play.Join("tap Sheep1", "click DesignButton", "click NewItemPopup", "click " + design,
             "click DesignerExit", "tap SpinStation", "wait " + (taps + 2), Play.Taps("DyeStation", taps), "wait 1",
             Play.Taps("KnitStation", taps), "wait 1", Play.Taps("QAStation", taps), "wait 1", "tap SellStation", "wait 3");
 
@@ -20,12 +20,12 @@ namespace Lorlara.Tests
 
         /// A save past the tutorial with six more socks sold, underpants researched and one sold, so orders come.
         static readonly Lazy<string> UnderwearMade = new Lazy<string>(() => Prepare(null, Play.Join(Play.FirstTutorial,
-            Make("de_woolsocks", 10), "click NewItemPopup", Times(5, Make("de_woolsocks", 10)), "click DesignButton", "click de_woolunderwear", "click DesignerExit",
+            Times(6, Make("de_woolsocks", 10)), "click DesignButton", "click de_woolunderwear",
             Play.Taps("ResearchStation", 15), "wait 2", Make("de_woolunderwear", 12))));
 
         /// Five more underpants sold and the shorts researched, which offers the boost ad.
         static readonly Lazy<string> ShortsResearched = new Lazy<string>(() => Prepare(UnderwearMade.Value, Play.Join(
-            Times(2, Make("de_woolunderwear", 12)), "click NewItemPopup", Times(3, Make("de_woolunderwear", 12)), "click DesignButton", "click de_woolshorts", "click DesignerExit",
+            Times(5, Make("de_woolunderwear", 12)), "click DesignButton", "click de_woolshorts",
             Play.Taps("ResearchStation", 20), "wait 2")));
 
         /// Plays the commands on a copy of a saved game (or a new one) and keeps the save folder.
@@ -114,6 +114,7 @@ namespace Lorlara.Tests
             }
             Thread.Sleep(42000);
             host.StandardInput.WriteLine("resume");
+            host.StandardInput.WriteLine("wait 2");
             host.StandardInput.WriteLine("quit");
             string back = host.StandardOutput.ReadToEnd();
             host.WaitForExit();
@@ -121,6 +122,7 @@ namespace Lorlara.Tests
             Assert.Contains("== scene 0 (title) ==", back);
             Assert.Matches(@"IdleAlertText: Welcome back! You were away for 4\ds\. The family sold 1 item while you were gone\.", back);
             Assert.Contains("[shelf]: de_woolsocks", back);
+            Assert.Contains("[Dad]: says de_woolsocks hud_dye", back);
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Lorlara.Host;
-using Lorlara.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn.Store;
@@ -14,15 +13,20 @@ namespace Lorlara.Tests
     /// <summary>
     /// The game scene run in this process, as the host builds it, on a save folder of its own.
     /// </summary>
-    public sealed class Game
+    public sealed class Game : IDisposable
     {
-        public readonly StringWriter Log = new StringWriter();
+        readonly string data = Directory.CreateTempSubdirectory("lorlara-rules-").FullName;
 
         public Game()
         {
-            Environment.SetEnvironmentVariable("LORLARA_DATA", Directory.CreateTempSubdirectory("lorlara-rules-").FullName);
-            EngineHost.Log = Log;
+            Environment.SetEnvironmentVariable("LORLARA_DATA", data);
+            EngineHost.Log = TextWriter.Null;
             EngineHost.RegisterScene(1, () => GameScene.Build(false));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(data, true); } catch (IOException) { }
         }
 
         /// A new game from a save that finished the tutorial, the family at the given level.
@@ -52,7 +56,6 @@ namespace Lorlara.Tests
             ActiveDesign.DeleteAllActiveDesigns();
             SellStation.displays = new List<Display>();
             Lorlara.Queue.queueSize = 0;
-            Log.GetStringBuilder().Clear();
             EngineHost.LoadSceneNow(1);
             EngineHost.RunFrame();
             return GameManager.Instance;
@@ -142,7 +145,8 @@ namespace Lorlara.Tests
         {
             string data = Environment.GetEnvironmentVariable("LORLARA_DATA");
             StatObject before = GameStats.GetStatObject();
-            Environment.SetEnvironmentVariable("LORLARA_DATA", Directory.CreateTempSubdirectory("lorlara-save-").FullName);
+            string folder = Directory.CreateTempSubdirectory("lorlara-save-").FullName;
+            Environment.SetEnvironmentVariable("LORLARA_DATA", folder);
             try
             {
                 GameStats.SetStatObject(new StatObject());
@@ -190,6 +194,7 @@ namespace Lorlara.Tests
             {
                 Environment.SetEnvironmentVariable("LORLARA_DATA", data);
                 GameStats.SetStatObject(before);
+                Directory.Delete(folder, true);
             }
         }
 
@@ -223,10 +228,11 @@ namespace Lorlara.Tests
             Assert.Equal(expected.OrderBy(d => d), moved);
             Assert.Empty(queue);
 
-            // Short of time, an item keeps its partial work and the one behind it waits.
+            // Short of time, an item keeps its partial work and holds its station, so the one behind waits.
             game.Fresh();
-            moved = Simulate(taps - 3, new List<SavedActiveDesign> { new SavedActiveDesign(socks, StationType.Knit, 1) }, new List<string> { socks });
-            Assert.Equal(new[] { (StationType.Spin, taps - 3), (StationType.Knit, taps - 2) }.OrderBy(d => d), moved);
+            designs = new List<SavedActiveDesign> { new SavedActiveDesign(socks, StationType.QA, 0), new SavedActiveDesign(socks, StationType.Knit, taps - 1) };
+            moved = Simulate(taps - 3, designs, new List<string> { socks });
+            Assert.Equal(new[] { (StationType.Spin, taps - 3), (StationType.Knit, taps), (StationType.QA, taps - 3) }, moved);
 
             // The queue feeds spin one item after another; an order takes QA's output first.
             game.Fresh();

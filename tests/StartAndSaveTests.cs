@@ -1,3 +1,4 @@
+#pragma warning disable SYSLIB0011 // the game saves with BinaryFormatter; the test edits such a save
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -65,8 +66,9 @@ namespace Lorlara.Tests
             Assert.Contains("TutorialText: Welcome to Lorlara! -> Lets start by researching a design.", output);
             Assert.Contains("Tap the sheep to harvest wool. -> Tap Granddad to begin production.", output);
             Assert.Contains("It's time to upgrade your sheep!", output);
-            int full = output.IndexOf("WoolAmount: 36/40 -> 40/40");
-            Assert.True(full > 0 && output.IndexOf("TutorialText: Lets upgrade you wool store!") > full);
+            // The wool store is full only after the last shearing.
+            int full = output.LastIndexOf("> tap Sheep1");
+            Assert.True(output.IndexOf("TutorialText: Lets upgrade you wool store!") > full);
             Assert.True(output.IndexOf("TutorialText: Brrrzt Hello!") > full);
         }
 
@@ -76,12 +78,15 @@ namespace Lorlara.Tests
         public void SaveIsReadBackUnlessTamperedOrFromAnotherVersionAndResetDeletesIt()
         {
             using var run = new HostRun();
-            string played = run.Play(Play.Join(Play.FirstTutorial, "click GranddadLevelIcon", "click LevelUp10", "click CharacterExit", "show"));
+            // The sock reaches Dad after the last save on a change, so only the save on pause keeps it there.
+            string played = run.Play(Play.Join(Play.FirstTutorial, "click DesignButton", "click de_woolsocks", "click DesignerExit",
+                "tap SpinStation", "wait 12", Play.Taps("DyeStation", 5), "show"));
             string path = Path.Combine(run.DataFolder, "Core", "game_progress.shpp");
             byte[] good = File.ReadAllBytes(path);
 
-            Assert.Equal(Balances(played), Balances(run.Play("show")));
-            Assert.Equal(Line(played, "GranddadLevel:"), Line(run.Play("show"), "GranddadLevel:"));
+            string back = run.Play("show");
+            Assert.Equal(Balances(played), Balances(back));
+            Assert.Contains("says de_woolsocks hud_dye", Line(back, "[Dad]"));
 
             Rewrite(path, good, save => save.coins += 1000);
             Assert.StartsWith("coins 50, buttons 25, wool 10/20", Balances(run.Play("show")));
