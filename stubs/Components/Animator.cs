@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine's Animator: plays nothing; keeps the last trigger, state and parameters set.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine's Animator: plays nothing; keeps the last trigger and state set.
 namespace UnityEngine
 {
     public class Animator : Behaviour
@@ -11,27 +9,9 @@ namespace UnityEngine
         /// Last state played, or null.
         public string CurrentState { get; private set; }
 
-        /// Bool, int and float parameters by name.
-        public Dictionary<string, object> Parameters { get; } = new Dictionary<string, object>();
-
         public void SetTrigger(string name)
         {
             LastTrigger = name;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            Parameters[name] = value;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            Parameters[name] = value;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            Parameters[name] = value;
         }
 
         public void Play(string stateName)

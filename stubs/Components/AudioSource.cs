@@ -11,9 +11,6 @@ namespace UnityEngine
         /// Playing from Play() until Stop().
         public bool isPlaying { get; private set; }
 
-        /// The clip of the last PlayOneShot, or null.
-        public AudioClip LastOneShot { get; private set; }
-
         public void Play()
         {
             isPlaying = true;
@@ -22,11 +19,6 @@ namespace UnityEngine
         public void Stop()
         {
             isPlaying = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            LastOneShot = clip;
         }
     }
 }

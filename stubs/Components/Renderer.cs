@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
     }
 }

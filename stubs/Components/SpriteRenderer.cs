@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
         public SpriteMaskInteraction maskInteraction;
     }
 }

@@ -4,8 +4,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
-
         public static Camera main
         {
             get

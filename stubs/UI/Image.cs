@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public bool preserveAspect;
         [SerializeField] private float fill = 1f;
 
         /// Clamped to 0..1.

@@ -6,6 +6,5 @@ namespace UnityEngine.UI
         public RectTransform content;
 
         /// 0 is the bottom, 1 the top.
-        public float verticalNormalizedPosition = 1f;
     }
 }
