@@ -45,11 +45,6 @@ namespace Lorlara
             get { return currentStation; }
         }
 
-        public float QualityBonus
-        {
-            get { return qualityBonus; }
-        }
-
         public static List<ActiveDesign> GetActiveDesigns()
         {
             return activeDesigns;
