@@ -11,8 +11,7 @@ namespace Lorlara.Tests
     {
         /// One item made by hand: shear, open the designer (past a new-design popup), produce, spin, dye, knit, QA, sell.
         static string[] Make(string design, int taps) => Play.Join("tap Sheep1", "click DesignButton", "click NewItemPopup", "click " + design,
-            "click DesignerExit", "tap SpinStation", "wait " + (taps + 2), Play.Taps("DyeStation", taps), "wait 1",
-            Play.Taps("KnitStation", taps), "wait 1", Play.Taps("QAStation", taps), "wait 1", "tap SellStation", "wait 3");
+            "click DesignerExit", "tap SpinStation", "wait " + (taps + 2), Play.MakeAndSell(taps));
 
         static string[] Times(int count, string[] commands) => Enumerable.Repeat(commands, count).SelectMany(c => c).ToArray();
 

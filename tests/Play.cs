@@ -19,10 +19,10 @@ namespace Lorlara.Tests
             "tap Sheep1", "wait 3", "click Sheep1LevelIcon", "click ShopSheep1", "click ShopExit", "tap Sheep1", "wait 4");
 
         /// <summary>
-        /// Taps an item from dye through QA (ten taps a station) and sells it.
+        /// Taps an item from dye through QA (the given taps a station) and sells it.
         /// </summary>
-        static string[] MakeAndSell() => Join(Taps("DyeStation", 10), "wait 1", Taps("KnitStation", 10), "wait 1",
-            Taps("QAStation", 10), "wait 1", "tap SellStation", "wait 3");
+        public static string[] MakeAndSell(int taps = 10) => Join(Taps("DyeStation", taps), "wait 1", Taps("KnitStation", taps), "wait 1",
+            Taps("QAStation", taps), "wait 1", "tap SellStation", "wait 3");
 
         public static string[] Taps(string name, int count) => Enumerable.Repeat("tap " + name, count).ToArray();
 

@@ -6,13 +6,11 @@ namespace Lorlara.Tests
     /// </summary>
     public class ProductionTests
     {
-        /// Ten taps at each station from spin to QA, for an item already in the production queue.
-        static readonly string[] MakeItem = Play.Join(Play.Taps("SpinStation", 10), "wait 1", Play.Taps("DyeStation", 10), "wait 1",
-            Play.Taps("KnitStation", 10), "wait 1", Play.Taps("QAStation", 10), "wait 1");
+        /// Ten taps at each station from spin to QA, for an item already in the production queue, and the sale.
+        static readonly string[] MakeAndSellItem = Play.Join(Play.Taps("SpinStation", 10), "wait 1", Play.MakeAndSell());
 
         /// Produces one pair of socks, takes it through the stations and sells it.
-        static readonly string[] MakeAndSellSocks = Play.Join("click DesignButton", "click de_woolsocks", "click DesignerExit",
-            MakeItem, "tap SellStation", "wait 3");
+        static readonly string[] MakeAndSellSocks = Play.Join("click DesignButton", "click de_woolsocks", "click DesignerExit", MakeAndSellItem);
 
         static string AfterTutorial(HostRun run, params object[] commands)
         {
@@ -24,8 +22,8 @@ namespace Lorlara.Tests
         public void DesignerResearchesADesignThatItsConditionUnlocked()
         {
             using var run = new HostRun();
-            string output = AfterTutorial(run, "wait 2", "tap ResearchStation", "click de_woolsocks", "click DesignerExit", MakeItem,
-                "tap SellStation", "wait 3", "click NewItemPopup", "click de_woolunderwear", "click DesignerExit",
+            string output = AfterTutorial(run, "wait 2", "tap ResearchStation", "click de_woolsocks", "click DesignerExit", MakeAndSellItem,
+                "click NewItemPopup", "click de_woolunderwear", "click DesignerExit",
                 "click ShopButton", "click TabCoins", "click CoinPurchase1", "click CoinPurchase1", "click ShopExit", "wait 2",
                 "tap ResearchStation", "click de_woolunderwear", Play.Taps("ResearchStation", 15));
             Assert.Contains("+ de_woolunderwear/LockedOverlay/LockedText: PRODUCE 1 MORE WOOL SOCKS!", output);
