@@ -352,6 +352,7 @@ public class Orders : MonoBehaviour
         Order save = GameManager.Instance.Persistence.Save.activeOrder;
         if (save == null)
         {
+            if (canTakeOrders && GameManager.Instance.Persistence.Save.timeUntilNextOrder > 0) timeUntilNextOrder = GameManager.Instance.Persistence.Save.timeUntilNextOrder;
             Debug.Log("No order found.");
             return;
         }
@@ -367,6 +368,7 @@ public class Orders : MonoBehaviour
     public void SaveGame()
     {
         GameManager.Instance.Persistence.Save.activeOrder = activeOrder;
+        GameManager.Instance.Persistence.Save.timeUntilNextOrder = timeUntilNextOrder;
     }
 
     #region Description
@@ -497,8 +499,8 @@ public class Orders : MonoBehaviour
                 if (GameManager.Instance.HasButtons(buttonsToSkip))
                 {
                     timeUntilNextOrder -= timeUntilNextOrder;
-                    BuildUi();
                     GameManager.Instance.SpendButtons(buttonsToSkip);
+                    BuildUi();
                     AudioManager.instance.PlaySound(FxClips.SaleComplete);
                     DelaySave();
                 }

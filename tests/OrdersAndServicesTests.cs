@@ -55,6 +55,10 @@ namespace Lorlara.Tests
 
         static string Scheduled(string output) => output.Split('\n').Last(line => line.StartsWith("scheduled: "));
 
+        /// Seconds until the "New Order Arrived!" notification in the last listing of the output.
+        static int OrderWait(string output) => Regex.Matches(output, @"New Order Arrived! \((?:(\d+)m )?(\d+)s\)").Select(m =>
+            (m.Groups[1].Success ? int.Parse(m.Groups[1].Value) * 60 : 0) + int.Parse(m.Groups[2].Value)).Last();
+
         [Fact]
         public void OrderArrivesIsFilledFromQaAndPaysTwiceAfterAnAd()
         {
@@ -66,14 +70,18 @@ namespace Lorlara.Tests
             Assert.Matches(@"OrderInTime: \d+m to complete the order!", arrived);
 
             string done = run.Play(Play.Join("tap OrderBox", "click StartOrder", Times(amount, Make(design, Taps(design))),
-                "show", "tap OrderBox", "click CollectOrderX2", "show", "tap OrderBox", "click SkipOrderWait"));
+                "show", "tap OrderBox", "click CollectOrderX2", "show"));
             Assert.Contains($"OrderBoxText: 0/{amount} Wool", done);
             Assert.Contains($"-> {amount}/{amount} Wool", done);
             Assert.Contains("notification: Order Completed!", done);
             int reward = int.Parse(Regex.Match(done, @"OrderCollectCoins: (\d+)").Groups[1].Value);
             string[] shows = done.Split("> tap OrderBox");
             Assert.Equal(Coins(shows[1]) + 2 * reward, Coins(shows[2]));
-            Assert.Contains("OrderBoxText:  -> New Order In!", shows[3]);
+
+            // The wait for the next order goes on across a restart, less the time away.
+            string skipped = run.Play("show", "tap OrderBox", "click SkipOrderWait");
+            Assert.InRange(OrderWait(done) - OrderWait(skipped), 0, 20);
+            Assert.Contains("OrderBoxText:  -> New Order In!", skipped);
         }
 
         [Fact]
@@ -96,7 +104,7 @@ namespace Lorlara.Tests
         public void BackAfterFortySecondsReloadsAndCatchesUpTheItems()
         {
             using HostRun run = From(UnderwearMade.Value);
-            string[] before = Play.Join(Make("de_woolsocks", 10).SkipLast(2).ToArray(), "click DesignButton", "click de_woolsocks",
+            string[] before = Play.Join(Times(2, Make("de_woolsocks", 10).SkipLast(2).ToArray()), "click DesignButton", "click de_woolsocks",
                 "click DesignerExit", "tap SpinStation", "wait 2", "pause");
             var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Lorlara.Host.dll"));
@@ -119,8 +127,8 @@ namespace Lorlara.Tests
             host.WaitForExit();
 
             Assert.Contains("== scene 0 (title) ==", back);
-            Assert.Matches(@"IdleAlertText: Welcome back! You were away for 4\ds\. The family sold 1 item while you were gone\.", back);
-            Assert.Contains("[shelf]: de_woolsocks", back);
+            Assert.Matches(@"IdleAlertText: Welcome back! You were away for 4\ds\. The family sold 2 items while you were gone\.", back);
+            Assert.Contains("[shelf]: de_woolsocks de_woolsocks", back);
             Assert.Contains("[Dad]: says de_woolsocks hud_dye", back);
         }
 

@@ -413,6 +413,18 @@ namespace Lorlara.Tests
         }
 
         [Fact]
+        public void SkippingTheSavedOrderWaitCostsThePriceShown()
+        {
+            // 25 minutes left of the saved wait.
+            GameManager gm = game.Fresh(buttons: 100, edit: s => { s.timeUntilNextOrder = 1500; GameStats.Set("de_woolunderwear", 1); });
+            EngineHost.RunSeconds(1);
+            Orders.instance.BoxTapped();
+            Assert.Equal("24", Game.Find<Text>("SkipOrderWaitPrice").text);
+            Assert.True(EngineHost.Click(Game.Find<Button>("SkipOrderWait")));
+            Assert.Equal(76, gm.Buttons);
+        }
+
+        [Fact]
         public void TheStoreSellsNothingUntilItIsSetToPay()
         {
             try

@@ -9,8 +9,10 @@ namespace Lorlara
     /// </summary>
     public class Display : MonoBehaviour
     {
-        public int maxStackSize = 5;
-        public int unlockedStackSize = 1;
+        // The brother's stock (Speed in Brother.json) at his top level and at his first; CharacterTab
+        // sets the unlocked size from his level.
+        public int maxStackSize = 16;
+        public int unlockedStackSize = 3;
 
         public List<ActiveDesign> showcasingDesign = new List<ActiveDesign>();
 
