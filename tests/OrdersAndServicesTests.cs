@@ -55,16 +55,17 @@ namespace Lorlara.Tests
 
         static string Scheduled(string output) => output.Split('\n').Last(line => line.StartsWith("scheduled: "));
 
-        /// Seconds until the "New Order Arrived!" notification in the last listing of the output.
-        static int OrderWait(string output) => Regex.Matches(output, @"New Order Arrived! \((?:(\d+)m )?(\d+)s\)").Select(m =>
+        /// Seconds until the titled local notification in the last listing of the output.
+        static int Due(string output, string title) => Regex.Matches(output, Regex.Escape(title) + @" \((?:(\d+)m )?(\d+)s\)").Select(m =>
             (m.Groups[1].Success ? int.Parse(m.Groups[1].Value) * 60 : 0) + int.Parse(m.Groups[2].Value)).Last();
 
         [Fact]
         public void OrderArrivesIsFilledFromQaAndPaysTwiceAfterAnAd()
         {
             using HostRun run = From(UnderwearMade.Value);
+            // The saved wait goes on from when the shared save was made, so the order may be in at load.
             string arrived = run.Play("wait 600", "tap OrderBox");
-            Assert.Contains("  OrderBoxText:  -> New Order In!", arrived);
+            Assert.Matches(@"OrderBoxText: +(-> )?New Order In!", arrived);
             string design = Regex.Match(arrived, @"\[order\]: (\S+)").Groups[1].Value;
             int amount = int.Parse(Regex.Match(arrived, @"OrderInAmount: x(\d+)").Groups[1].Value);
             Assert.Matches(@"OrderInTime: \d+m to complete the order!", arrived);
@@ -79,8 +80,9 @@ namespace Lorlara.Tests
             Assert.Equal(Coins(shows[1]) + 2 * reward, Coins(shows[2]));
 
             // The wait for the next order goes on across a restart, less the time away.
+            var away = Stopwatch.StartNew();
             string skipped = run.Play("show", "tap OrderBox", "click SkipOrderWait");
-            Assert.InRange(OrderWait(done) - OrderWait(skipped), 0, 20);
+            Assert.InRange(Due(done, "New Order Arrived!") - Due(skipped, "New Order Arrived!"), 0, away.Elapsed.TotalSeconds + 5);
             Assert.Contains("OrderBoxText:  -> New Order In!", skipped);
         }
 
@@ -145,10 +147,13 @@ namespace Lorlara.Tests
             Assert.DoesNotContain("New Order", Scheduled(played));
 
             using HostRun orders = From(UnderwearMade.Value);
-            string started = orders.Play("show", "wait 600", "tap OrderBox", "click StartOrder", "show");
-            Assert.Contains("New Order Arrived!", Scheduled(started.Split("> wait 600")[0]));
+            string started = orders.Play("wait 600", "tap OrderBox", "click StartOrder", "show");
             Assert.DoesNotContain("New Order Arrived!", Scheduled(started));
             Assert.Contains("Order running out!", Scheduled(started));
+            // The order runs out two minutes after its warning; 15 s on, the new wait (50 s at least) is scheduled.
+            string failed = orders.Play("wait " + (Due(started, "Order running out!") + 135), "show");
+            Assert.Contains("New Order Arrived!", Scheduled(failed));
+            Assert.DoesNotContain("Order running out!", Scheduled(failed));
         }
 
         [Fact]
