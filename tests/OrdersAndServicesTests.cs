@@ -55,7 +55,7 @@ namespace Lorlara.Tests
 
         static string Scheduled(string output) => output.Split('\n').Last(line => line.StartsWith("scheduled: "));
 
-        /// Seconds until the titled local notification in the last listing of the output.
+        /// Seconds until the titled local notification, as last listed in the output.
         static int Due(string output, string title) => Regex.Matches(output, Regex.Escape(title) + @" \((?:(\d+)m )?(\d+)s\)").Select(m =>
             (m.Groups[1].Success ? int.Parse(m.Groups[1].Value) * 60 : 0) + int.Parse(m.Groups[2].Value)).Last();
 
