@@ -121,7 +121,8 @@ public class Orders : MonoBehaviour
                 timeText.text = string.Empty + NumberDisplay.GetTimeFormat(activeOrder.timeRemaining, activeOrder.timeRemaining < 60f);
                 activeOrder.timeRemaining -= Time.deltaTime;
 
-                if (activeOrder.timeRemaining <= 0)
+                // An order whose last item is on its way to the box is not failed.
+                if (activeOrder.timeRemaining <= 0 && CanAddToOrder())
                 {
                     FailOrder();
                 }
@@ -395,7 +396,7 @@ public class Orders : MonoBehaviour
             return;
         }
 
-        int coins = activeOrder.design.SellingPrice * activeOrder.amountMade * settings.MaxCoinBonus;
+        int coins = activeOrder.design.SellingPrice * activeOrder.amountMade * activeOrder.coinBonus;
 
         if (timesTwo)
         {

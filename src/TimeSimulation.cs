@@ -127,6 +127,7 @@ public class TimeSimulation : MonoBehaviour
         EnsureWorksValuesAreValid();
 
         // Set all stations to blank slate
+        simulatedDesigns.Clear();
         spinStation = new SimStation();
         dyeStation = new SimStation();
         knitStation = new SimStation();
@@ -534,25 +535,25 @@ public class TimeSimulation : MonoBehaviour
 
     private void EnsureWorksValuesAreValid()
     {
-        // Clamps any negative or near-max bank to int.MaxValue - 1. A single assignment already
-        // ends each loop.
-        while (spinWorks < 0 || spinWorks >= int.MaxValue-1)
+        // Clamps any negative bank, or one at int.MaxValue, to int.MaxValue - 1. A single
+        // assignment already ends each loop.
+        while (spinWorks < 0 || spinWorks > int.MaxValue-1)
         {
             spinWorks = int.MaxValue-1;
         }
-        while (dyeWorks < 0 || dyeWorks >= int.MaxValue - 1)
+        while (dyeWorks < 0 || dyeWorks > int.MaxValue - 1)
         {
             dyeWorks = int.MaxValue - 1;
         }
-        while (knitWorks < 0 || knitWorks >= int.MaxValue - 1)
+        while (knitWorks < 0 || knitWorks > int.MaxValue - 1)
         {
             knitWorks = int.MaxValue - 1;
         }
-        while (qaWorks < 0 || qaWorks >= int.MaxValue - 1)
+        while (qaWorks < 0 || qaWorks > int.MaxValue - 1)
         {
             qaWorks = int.MaxValue - 1;
         }
-        while (researchWorks < 0 || researchWorks >= int.MaxValue - 1)
+        while (researchWorks < 0 || researchWorks > int.MaxValue - 1)
         {
             researchWorks = int.MaxValue - 1;
         }

@@ -180,6 +180,8 @@ namespace Lorlara.Tests
                 GamePersistence r = new GamePersistence();
                 Assert.NotEqual(999999, r.LoadGameData().coins);
                 Assert.False(r.GameLoadedCorrectly);
+                // The refused load still leaves a save that can be written.
+                r.SaveGameData();
 
                 // Another version, with a checksum that fits it.
                 edited.coins = 1234;
@@ -189,6 +191,21 @@ namespace Lorlara.Tests
                 GamePersistence v = new GamePersistence();
                 Assert.NotEqual(1234, v.LoadGameData().coins);
                 Assert.False(v.GameLoadedCorrectly);
+
+                // A save cut off part way is refused too, rather than thrown on.
+                File.WriteAllBytes(file, File.ReadAllBytes(file)[..100]);
+                GamePersistence cut = new GamePersistence();
+                cut.LoadGameData();
+                Assert.False(cut.GameLoadedCorrectly);
+
+                // A wipe forgets the stats and the items at stations, even when the game saves after it.
+                p.WipePersistence();
+                p.SaveGameData();
+                GamePersistence wiped = new GamePersistence();
+                wiped.LoadGameData();
+                Assert.True(wiped.GameLoadedCorrectly);
+                Assert.False(wiped.Save.stats.intStats.ContainsKey("character_Dad"));
+                Assert.Empty(wiped.ActiveSave.savedActiveDesigns);
             }
             finally
             {
@@ -251,6 +268,11 @@ namespace Lorlara.Tests
                 Simulate(away, new List<SavedActiveDesign>(), new List<string> { socks });
                 Assert.Contains("away for 168h 00m. The family sold 1 item while", Game.Screen());
             }
+
+            // A second simulation reports only its own designs.
+            game.Fresh();
+            Simulate(10, new List<SavedActiveDesign> { new SavedActiveDesign(socks, StationType.Sell, 0) }, new List<string>());
+            Assert.Equal(new[] { (StationType.Sell, 0) }, Simulate(10, new List<SavedActiveDesign> { new SavedActiveDesign(socks, StationType.Sell, 0) }, new List<string>()));
         }
 
         [Fact]
@@ -422,6 +444,36 @@ namespace Lorlara.Tests
             Assert.Equal("24", Game.Find<Text>("SkipOrderWaitPrice").text);
             Assert.True(EngineHost.Click(Game.Find<Button>("SkipOrderWait")));
             Assert.Equal(76, gm.Buttons);
+        }
+
+        [Fact]
+        public void ASavedOrderFinishedAsItsTimeRunsOutIsCompletedAndPaysItsOwnBonus()
+        {
+            GameManager gm = game.Fresh(edit: s =>
+            {
+                s.activeOrder = new Order(null, 2, 0.3f, 3) { designId = "de_woolsocks", started = true, amountMade = 2 };
+                GameStats.Set("de_woolunderwear", 1);
+                GameStats.Set("researched_de_woolsocks", 1);
+            });
+            Assert.Equal(new[] { "de_woolsocks" }, Designer.instance.MostRecentUnlockIds(0));
+            EngineHost.RunSeconds(1);
+            Assert.True(Orders.instance.activeOrder.completed);
+            Orders.instance.BoxTapped();
+            string shown = Game.Find<Text>("OrderCollectCoins").text;
+            int coins = gm.Coins;
+            Assert.True(EngineHost.Click(Game.Find<Button>("CollectOrder")));
+            Assert.Equal(NumberDisplay.GetDisplay(gm.Coins - coins), shown);
+        }
+
+        [Fact]
+        public void AStationWaitingForAThrownItemTakesNoSecondOne()
+        {
+            game.Fresh();
+            Design socks = Designer.instance.GetDesign("de_woolsocks");
+            ActiveDesign first = new ActiveDesign(socks) { worldLocation = Vector2.one }, second = new ActiveDesign(socks) { worldLocation = Vector2.one };
+            Station.AddDesignToStationQueue(StationType.Dye, first);
+            Station.AddDesignToStationQueue(StationType.Dye, second);
+            Assert.Equal((StationType.Dye, StationType.None), (first.CurrentStation, second.CurrentStation));
         }
 
         [Fact]

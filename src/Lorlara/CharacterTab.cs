@@ -456,15 +456,15 @@ namespace Lorlara
             {
                 // Level up character.
                 activeCharacter.LevelUp();
-                LoadCharacter(activeCharacter);
                 // The worker in the scene only picks up new stats through this call.
                 activeCharacter.charcterInstane.UpdateWorkStats(activeCharacter.Wps, activeCharacter.PriceIncrease, activeCharacter.level);
                 // Saved under the enum name, the same key LoadCharacterLevels reads.
                 GameStats.Set("character_" + activeCharacter.characterType.ToString(), activeCharacter.level);
                 UpdateLevelAchievements();
-                // Coins are taken after the UI refresh, so the interactable state set just above
-                // was based on the balance before spending.
+                // Coins are taken before the UI refresh, so the interactable state it sets follows
+                // the balance after spending.
                 GameManager.Instance.SpendCoins(cost);
+                LoadCharacter(activeCharacter);
             }
         }
 
@@ -478,11 +478,11 @@ namespace Lorlara
             {
                 // Level up character.
                 activeCharacter.LevelUp10Times();
-                LoadCharacter(activeCharacter);
                 activeCharacter.charcterInstane.UpdateWorkStats(activeCharacter.Wps, activeCharacter.PriceIncrease, activeCharacter.level);
                 GameStats.Set("character_" + activeCharacter.characterType.ToString(), activeCharacter.level);
                 UpdateLevelAchievements();
                 GameManager.Instance.SpendButtons(cost);
+                LoadCharacter(activeCharacter);
             }
         }
 
@@ -790,44 +790,44 @@ namespace Lorlara
                 switch (characterType)
                 {
                     case CharacterType.Granddad:
-                        // Near the top of the table the current value is shown again; the cap is
-                        // Length-2, one level lower than CanLevelUp uses.
-                        if (level >= grandpaData.dataArray.Length-2)
+                        // At the top of the table the current value is shown again; the cap is
+                        // Length-1, as CanLevelUp uses.
+                        if (level >= grandpaData.dataArray.Length-1)
                         {
                             return grandpaData.dataArray[level].Speed;
                         }
                         return grandpaData.dataArray[(level+1)].Speed;
 
                     case CharacterType.Dad:
-                        if (level >= dadData.dataArray.Length - 2)
+                        if (level >= dadData.dataArray.Length - 1)
                         {
                             return dadData.dataArray[level].Speed;
                         }
                         return dadData.dataArray[(level + 1)].Speed;
 
                     case CharacterType.Grandma:
-                        if (level >= grandmaData.dataArray.Length - 2)
+                        if (level >= grandmaData.dataArray.Length - 1)
                         {
                             return grandmaData.dataArray[level].Speed;
                         }
                         return grandmaData.dataArray[(level + 1)].Speed;
 
                     case CharacterType.MC:
-                        if (level >= mcData.dataArray.Length - 2)
+                        if (level >= mcData.dataArray.Length - 1)
                         {
                             return mcData.dataArray[level].Speed;
                         }
                         return mcData.dataArray[(level + 1)].Speed;
 
                     case CharacterType.Mum:
-                        if (level >= mumData.dataArray.Length - 2)
+                        if (level >= mumData.dataArray.Length - 1)
                         {
                             return mumData.dataArray[level].Speed;
                         }
                         return mumData.dataArray[(level + 1)].Speed;
 
                     case CharacterType.Brother:
-                        if (level >= brotherData.dataArray.Length - 2)
+                        if (level >= brotherData.dataArray.Length - 1)
                         {
                             return brotherData.dataArray[level].Speed;
                         }
@@ -881,42 +881,42 @@ namespace Lorlara
                 switch (characterType)
                 {
                     case CharacterType.Granddad:
-                        if (level >= grandpaData.dataArray.Length - 2)
+                        if (level >= grandpaData.dataArray.Length - 1)
                         {
                             return grandpaData.dataArray[level].Quality;
                         }
                         return grandpaData.dataArray[(level + 1)].Quality;
 
                     case CharacterType.Dad:
-                        if (level >= dadData.dataArray.Length - 2)
+                        if (level >= dadData.dataArray.Length - 1)
                         {
                             return dadData.dataArray[level].Quality;
                         }
                         return dadData.dataArray[(level + 1)].Quality;
 
                     case CharacterType.Grandma:
-                        if (level >= grandmaData.dataArray.Length - 2)
+                        if (level >= grandmaData.dataArray.Length - 1)
                         {
                             return grandmaData.dataArray[level].Quality;
                         }
                         return grandmaData.dataArray[(level + 1)].Quality;
 
                     case CharacterType.MC:
-                        if (level >= mcData.dataArray.Length - 2)
+                        if (level >= mcData.dataArray.Length - 1)
                         {
                             return mcData.dataArray[level].Quality;
                         }
                         return mcData.dataArray[(level + 1)].Quality;
 
                     case CharacterType.Mum:
-                        if (level >= mumData.dataArray.Length - 2)
+                        if (level >= mumData.dataArray.Length - 1)
                         {
                             return mumData.dataArray[level].Quality;
                         }
                         return mumData.dataArray[(level + 1)].Quality;
 
                     case CharacterType.Brother:
-                        if (level >= brotherData.dataArray.Length - 2)
+                        if (level >= brotherData.dataArray.Length - 1)
                         {
                             return brotherData.dataArray[level].Quality;
                         }

@@ -143,10 +143,10 @@ namespace Lorlara {
                 return;
             }
 
-            // With no condition it unlocks but does not return, so the stat lookup below still
-            // runs with an empty key.
+            // With no condition it unlocks at once.
             if (string.IsNullOrEmpty(unlockCondition)) {
                 Unlock();
+                return;
             }
 
             if (GameStats.ContainsInt(unlockCondition)) {

@@ -238,7 +238,7 @@ namespace Lorlara {
             foreach (var range in designRanges) {
                 foreach (var design in range.Designs) {
                     if (design.Unlocked && design.Researched) {
-                        if (ids.Count >= amount) {
+                        if (ids.Count >= amount && ids.Count > 0) {
                             ids.RemoveAt(0); // remove the value from the list and shift the others down
                         }
                         ids.Add(design.Id);

@@ -71,16 +71,18 @@ namespace Lorlara
             save.stats = GameStats.GetStatObject() ;
 
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(filePath);
-            bf.Serialize(file, save);
-            file.Close();
+            using (FileStream file = File.Create(filePath))
+            {
+                bf.Serialize(file, save);
+            }
 
-            activeSave.checksum = GenerateChecksum(save);
+            activeSave.checksum = GenerateChecksum(activeSave);
 
             bf = new BinaryFormatter();
-            file = File.Create(activeFilePath);
-            bf.Serialize(file, activeSave);
-            file.Close();
+            using (FileStream file = File.Create(activeFilePath))
+            {
+                bf.Serialize(file, activeSave);
+            }
 
             Debug.Log(string.Format("Game progress saved to disc at {0}.", save.time));
         }
@@ -94,13 +96,26 @@ namespace Lorlara
             if (save == null)
             {
                 save = new ProgressSave();
+                activeSave = new ActiveProgressSave();
             }
 
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(filePath, FileMode.Open);
 
-            ProgressSave savedData = (ProgressSave)bf.Deserialize(file);
-            file.Close();
+            ProgressSave savedData;
+            try
+            {
+                savedData = (ProgressSave)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException e)
+            {
+                Debug.LogWarning("Game failed to load: " + e.Message);
+                return save;
+            }
+            finally
+            {
+                file.Close();
+            }
 
             bool correct = true;
             ActiveProgressSave savedActiveData = new ActiveProgressSave();
@@ -213,6 +228,8 @@ namespace Lorlara
             Debug.Log("Game save file removed.");
 
             save = new ProgressSave();
+            activeSave = new ActiveProgressSave();
+            GameStats.SetStatObject(new StatObject());
 
             if (SaveFileExists())
             {

@@ -109,8 +109,8 @@ namespace Lorlara
 
         static void CallCustomer()
         {
-            // Any sell station may be picked, not only an idle one.
-            var list = Station.Stations(StationType.Sell);
+            // Only an idle sell station is picked.
+            var list = Station.Stations(StationType.Sell).FindAll(station => (station as SellStation).IsIdle());
             (list[Random.Range(0, list.Count)] as SellStation).WaitForCustomer();
         }
 
@@ -149,6 +149,7 @@ namespace Lorlara
             if (avaliableDisplays.Count == 0)
             {
                 Debug.LogError("No free display slots in any stack.");
+                working = false;
                 yield break;
             }
 

@@ -93,6 +93,7 @@ namespace Lorlara
             currentDesign = null;
             StopAllCoroutines();
             working = false;
+            isWaitingForWork = false;
             activeWorker.StopTalking ();
             activeWorker.FinishWork();
             StopPlayingAudio ();
@@ -683,11 +684,11 @@ namespace Lorlara
 
         /// <summary>
         /// A station without a worker is never idle, so it neither counts toward queue capacity nor
-        /// takes work.
+        /// takes work; nor is one waiting for a thrown item to land.
         /// </summary>
         protected bool IsIdle()
         {
-            if (activeWorker != null && !working)
+            if (activeWorker != null && !working && !isWaitingForWork)
             {
                 return true;
             }
