@@ -361,6 +361,13 @@ namespace Lorlara.Tests
             Assert.False(gm.CanBuyNextTapBoost());
             gm.PurchaseNextTapBoost();
             Assert.Equal((tiers[0].Multipler, tiers[1].Cost - 1 - tiers[0].Cost), (gm.GetTapBoost(), gm.Coins));
+
+            // Once the next tier is researched and its coins held, a card says so.
+            game.Fresh(coins: tiers[0].Cost);
+            EngineHost.RunSeconds(1.5f);
+            GameStats.Set("researched_" + tiers[0].Unlock, 1);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Contains("You can upgrade your tap power!", Game.Screen());
         }
 
         /// Opens the family window on granddad.
@@ -474,6 +481,29 @@ namespace Lorlara.Tests
             Station.AddDesignToStationQueue(StationType.Dye, first);
             Station.AddDesignToStationQueue(StationType.Dye, second);
             Assert.Equal((StationType.Dye, StationType.None), (first.CurrentStation, second.CurrentStation));
+        }
+
+        [Fact]
+        public void XpPastTheLastLevelShowsTheTopLevel()
+        {
+            LevelsData[] levels = Resources.Load<Levels>("Levels").dataArray;
+            game.Fresh(edit: s => s.exp = (int)levels[^1].Xpneeded + 100);
+            Assert.Equal((levels.Length - 1).ToString(), Game.Find<Text>("XpLevel").text);
+        }
+
+        [Fact]
+        public void CardsCalledWhileHeldBackStayOffScreenAndAStoppedBubbleHidesItsMark()
+        {
+            game.Fresh();
+            NotificationsManager.instance.CallNotification(null, "held back");
+            EngineHost.RunSeconds(0.5f);
+            NotificationCard card = EngineHost.AllObjects().Select(g => g.GetComponent<NotificationCard>()).First(c => c != null && c.info.text == "held back");
+            Assert.Equal(card.offScreenPos, card.transform.localPosition);
+
+            Worker dad = Station.Stations(StationType.Dye)[0].GetWorker();
+            dad.Talk(null, null, true);
+            dad.StopTalking();
+            Assert.False(Game.Find<Image>("DadSpeechOverlay").gameObject.activeSelf);
         }
 
         [Fact]

@@ -61,7 +61,8 @@ namespace Lorlara.Tests
             // wants a full store has to wait for shearing.
             run.Play(Play.Join(Play.FirstTutorial, "click WoolIcon", "click WoolUpgradeButtons"));
             string output = run.PlayWith(new[] { "--step-tutorial" }, Play.Join("click TutorialNext", Space(3), "wait 20", "tap Sheep1",
-                Space(12), "wait 20", "tap Sheep1", "wait 20", "tap Sheep1", Space(4)));
+                Space(12), "wait 20", "tap Sheep1", "wait 20", "tap Sheep1", Space(1), "click WoolIcon", "click ShopExit",
+                "wait 1", "click WoolIcon", "click ShopExit", Space(1)));
 
             Assert.Contains("TutorialText: Welcome to Lorlara! -> Lets start by researching a design.", output);
             Assert.Contains("Tap the sheep to harvest wool. -> Tap Granddad to begin production.", output);
@@ -70,6 +71,8 @@ namespace Lorlara.Tests
             int full = output.LastIndexOf("> tap Sheep1");
             Assert.True(output.IndexOf("TutorialText: Lets upgrade you wool store!") > full);
             Assert.True(output.IndexOf("TutorialText: Brrrzt Hello!") > full);
+            // The wool icon and the close button that ended the store steps skip no later step.
+            Assert.True(output.IndexOf("TutorialText: Brrrzt Hello!") > output.LastIndexOf("> key space"));
         }
 
         static string[] Space(int count) => Enumerable.Repeat(new[] { "key space", "wait 0.1" }, count).SelectMany(pair => pair).ToArray();

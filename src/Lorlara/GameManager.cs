@@ -866,6 +866,7 @@ namespace Lorlara
                 promptTransform.SetParent(targetCanvas.transform);
                 promptTransform.position = targetTransform.position;
                 promptTransform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+                Destroy(targetTransform.gameObject);
             }
             else
             {

@@ -80,11 +80,12 @@ namespace Lorlara
             cards.Add(_card);
 
             // A suppressed card is still created and its decay coroutine still runs. Only its
-            // button is destroyed, and the card is dropped from sorting.
+            // button is destroyed, and the card is dropped from sorting and kept off screen.
             if(allowNotifcations == false || PlayerProgression.instance.AllowNotifications == false)
             {
                 Destroy(_card.button.gameObject);
                 cards.Remove(_card);
+                _card.UpdateTarget(_card.offScreenPos);
             }
 
             if(allowNotifcations && message.Contains("Researched"))

@@ -141,6 +141,7 @@ public class PlayerProgression : MonoBehaviour
 
     void EndFirstTutorial()
     {
+        packs.SetActive(true);
         designsIcon.SetActive(true);
         characterIcon.SetActive(true);
         shopIcon.SetActive(true);
@@ -346,6 +347,7 @@ public class PlayerProgression : MonoBehaviour
             rectTransform.position = tracker.position;
             yield return null;
         }
+        Destroy(tracker.gameObject);
     }
 
     public void StartOrdersTutorial()

@@ -360,6 +360,7 @@ namespace Lorlara
         {
             t.CallTextBox(new Vector3(0, 0, 0), "Buy an upgrade with coins.");
             GameManager.Instance.RemoveTouchPrompt(spawnedTouchPrompt);
+            Destroy(spawnedTouchPrompt);
             Button upgrade = grandfather.GetWorker().GetProgressBar().GetLevelUpButton();
             GameManager.Instance.RemoveTouchPrompt(upgrade.gameObject);
             // These local buttons hide the coins/buttons fields of the same name. Only the upgrade
@@ -494,8 +495,7 @@ namespace Lorlara
             // Tab 6 holds the tap-power purchase.
             shop.ChangeTab(6);
             GameManager.Instance.PromptTouch(tapPowerButton.gameObject);
-            // The listener here is a lambda wrapping skipStepAction.
-            tapPowerButton.onClick.AddListener(() => { skipStepAction(); });
+            tapPowerButton.onClick.AddListener(skipStepAction);
             tapPowerButton.onClick.AddListener(() => { t.RemoveListener(tapPowerButton, skipStepAction); });
         }
 
@@ -546,7 +546,7 @@ namespace Lorlara
         {
             GameManager.Instance.PromptTouch(firstWoolIcon);
             t.CallTextBox(new Vector3(0, 0, 0), "Tap the wool icon on the left of the screen.");
-            woolIcon.onClick.AddListener(() => { skipStepAction(); });
+            woolIcon.onClick.AddListener(skipStepAction);
             woolIcon.onClick.AddListener(() => { t.RemoveListener(woolIcon, skipStepAction); });
         }
 
@@ -559,17 +559,17 @@ namespace Lorlara
             // Buying with coins, buying with buttons or closing the panel each advance one step.
             // Each of them removes the skip listener from all three buttons, so only one skip can
             // happen.
-            purchaseWoolUpgradeCoins.onClick.AddListener(() => { skipStepAction(); });
+            purchaseWoolUpgradeCoins.onClick.AddListener(skipStepAction);
             purchaseWoolUpgradeCoins.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeCoins, skipStepAction); });
             purchaseWoolUpgradeCoins.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeButtons, skipStepAction); });
             purchaseWoolUpgradeCoins.onClick.AddListener(() => { t.RemoveListener(closeWoolUpgrade, skipStepAction); });
 
-            purchaseWoolUpgradeButtons.onClick.AddListener(() => { skipStepAction(); });
+            purchaseWoolUpgradeButtons.onClick.AddListener(skipStepAction);
             purchaseWoolUpgradeButtons.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeButtons, skipStepAction); });
             purchaseWoolUpgradeButtons.onClick.AddListener(() => { t.RemoveListener(closeWoolUpgrade, skipStepAction); });
             purchaseWoolUpgradeButtons.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeCoins, skipStepAction); });
 
-            closeWoolUpgrade.onClick.AddListener(() => { skipStepAction(); });
+            closeWoolUpgrade.onClick.AddListener(skipStepAction);
             closeWoolUpgrade.onClick.AddListener(() => { t.RemoveListener(closeWoolUpgrade, skipStepAction); });
             closeWoolUpgrade.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeCoins, skipStepAction); });
             closeWoolUpgrade.onClick.AddListener(() => { t.RemoveListener(purchaseWoolUpgradeButtons, skipStepAction); });

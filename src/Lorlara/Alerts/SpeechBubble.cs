@@ -54,9 +54,10 @@ namespace Lorlara.Alerts
 
         public void StopSpeechBubble()
         {
-            // The overlay object is left as it was; only bubble and speech are hidden.
+            // Bubble, speech and overlay are all hidden.
             bubble.enabled = false;
             speech.enabled = false;
+            overlaySpeech.gameObject.SetActive(false);
 
             StopAllCoroutines();
             on = false;

@@ -11,7 +11,7 @@ namespace Lorlara.FX {
 
         private ParticleSystem.Particle[] particleList;
 
-        private Vector3 rVelocity;
+        private Vector3[] rVelocity = new Vector3[0];
 
         private float smoothTime = 10f;
 
@@ -37,14 +37,16 @@ namespace Lorlara.FX {
 
             particleList = new ParticleSystem.Particle[pSystem.particleCount];
             int lifeCount = pSystem.GetParticles(particleList);
+            if (rVelocity.Length < lifeCount) {
+                System.Array.Resize(ref rVelocity, lifeCount);
+            }
 
             for (int i = 0; i < lifeCount; i++) {
                 ParticleSystem.Particle p = particleList[i];
                 float distance = Vector3.Distance(target.position, p.position);
                 Vector3 direction = target.position - p.position;
-                // One rVelocity is shared by all particles and frames, so each particle's damping
-                // depends on the ones updated before it.
-                p.position = Vector3.SmoothDamp(p.position, target.position, ref rVelocity, smoothTime);
+                // Each particle keeps its own damping velocity from frame to frame.
+                p.position = Vector3.SmoothDamp(p.position, target.position, ref rVelocity[i], smoothTime);
                 particleList[i] = p;
             }
 

@@ -44,7 +44,8 @@ namespace Lorlara.UI
 			if (loop != null)
 				StopCoroutine(loop);
 			
-			targetImage.color = startColour;
+			if (targetImage != null)
+				targetImage.color = startColour;
 		}
 
 		void OnEnable()

@@ -30,7 +30,7 @@ namespace Lorlara.UI
 			if (!move)
 				return;
 			position = offset;
-			position.y += Mathf.Sin(Time.fixedTime * Mathf.PI * speed) * amount;
+			position.y += Mathf.Sin(Time.time * Mathf.PI * speed) * amount;
 			rect.localPosition = position;
 		}
 	}

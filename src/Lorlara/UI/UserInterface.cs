@@ -56,6 +56,7 @@ namespace Lorlara.UI
         public CharacterTab charTab;
 
         WaitForSeconds fourSeconds;
+        Coroutine purchaseNotification;
 
         [SerializeField] private Animator woolIconAnim1 = null;
         [SerializeField] private Animator woolIconAnim2 = null;
@@ -180,9 +181,10 @@ namespace Lorlara.UI
                     return;
                 }
             }
-            this.currentLevel = 0;
+            // Past the last level's xp: the top level, with the bar full.
+            this.currentLevel = this.levels.dataArray.Length - 1;
             this.groundXp = 0;
-            this.targetXp = 0;
+            this.targetXp = Mathf.RoundToInt(this.levels.dataArray[this.levels.dataArray.Length - 1].Xpneeded);
         }
 
         public void SetCoins(int value)
@@ -403,7 +405,8 @@ namespace Lorlara.UI
             sellNotification.transform.GetChild(0).GetComponent<Text>().text = msg;
             sellNotification.SetActive(true);
             Debug.LogWarning("disable social media due to runtime error.");
-            StartCoroutine(PurchaseNotifcation());
+            if (purchaseNotification != null) StopCoroutine(purchaseNotification);
+            purchaseNotification = StartCoroutine(PurchaseNotifcation());
             
         }
 
