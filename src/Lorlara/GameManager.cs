@@ -454,14 +454,13 @@ namespace Lorlara
             // Only designs sitting at a station are written. The production queue is stored
             // separately below as design ids in order, so reloading must rebuild both.
             persistence.ActiveSave.savedActiveDesigns.Clear();
-            List<ActiveDesign> activeDesigns = ActiveDesign.GetActiveDesigns();
-            foreach (ActiveDesign activeDesign in activeDesigns)
+            foreach (ActiveDesign activeDesign in ActiveDesign.GetActiveDesigns())
             {
                 if (activeDesign.CurrentStation != StationType.None)
                 {
-                    SavedActiveDesign s = new SavedActiveDesign(activeDesign.Design.Id, activeDesign.CurrentStation, activeDesign.works);
-                    persistence.ActiveSave.savedActiveDesigns.Add(s);
-                    Debug.Log($"Saved active design: {s.id} at station {s.station} with {s.works} progress.");
+                    SavedActiveDesign savedDesign = new SavedActiveDesign(activeDesign.Design.Id, activeDesign.CurrentStation, activeDesign.works);
+                    persistence.ActiveSave.savedActiveDesigns.Add(savedDesign);
+                    Debug.Log($"Saved active design: {savedDesign.id} at station {savedDesign.station} with {savedDesign.works} progress.");
                 }
             }
 
@@ -797,14 +796,14 @@ namespace Lorlara
         }
 
         /// <summary>
-        /// designId is used as a list position. An out-of-range value is ignored.
+        /// queueIndex is a list position. An out-of-range value is ignored.
         /// </summary>
-        public void RefundItemFromQueue(int designId)
+        public void RefundItemFromQueue(int queueIndex)
         {
-            if (productionQueue.Count > designId)
+            if (productionQueue.Count > queueIndex)
             {
-                ActiveDesign refunded = productionQueue[designId];
-                productionQueue.RemoveAt(designId);
+                ActiveDesign refunded = productionQueue[queueIndex];
+                productionQueue.RemoveAt(queueIndex);
                 // The wool spent on the item comes back, even over the store's cap.
                 AddWoolOverLimit(refunded.Design.WoolType, refunded.Design.WoolCost);
                 userInterface.UpdateQueue(productionQueue);
@@ -835,13 +834,13 @@ namespace Lorlara
         /// The Vector3 position converts to Vector2 here, so the call resolves to the Vector2
         /// overload and z is dropped.
         /// </summary>
-        IEnumerator DelayPrompt(GameObject target, Vector3 offset, WaitForSeconds timer, bool disableAutoRemove = false)
+        IEnumerator DelayPrompt(GameObject target, Vector3 position, WaitForSeconds timer, bool disableAutoRemove = false)
         {
             yield return timer;
-            PromptTouch(target, offset, disableAutoRemove);
+            PromptTouch(target, position, disableAutoRemove);
         }
 
-        public void PromptTouch(GameObject target, Vector2 offset, bool disableAutoRemove = false, Action callback = null, bool moveCamera = false)
+        public void PromptTouch(GameObject target, Vector2 position, bool disableAutoRemove = false, Action callback = null, bool moveCamera = false)
         {
             // Each target holds at most one prompt, because the TouchPromptTarget component added
             // below marks it.
@@ -855,7 +854,7 @@ namespace Lorlara
             {
                 RectTransform instanceTransform = target.GetComponent<RectTransform>();
                 Canvas targetCanvas = instanceTransform.GetComponentInParent<Canvas>();
-                if (offset == Vector2.zero) offset = new Vector2(instanceTransform.position.x, instanceTransform.position.y);
+                if (position == Vector2.zero) position = new Vector2(instanceTransform.position.x, instanceTransform.position.y);
                 // A helper child at 0.6 scale is placed on the UI target only to read a world
                 // position. The prompt itself is parented to the target's canvas.
                 Transform targetTransform = new GameObject("t").transform;
@@ -872,10 +871,9 @@ namespace Lorlara
             {
                 //Off canvas
                 Transform targetTransform = target.transform;
-                Transform promptTransform = obj.GetComponent<Transform>();
-                // Off-canvas, the offset is the absolute prompt position, not a delta; the
+                // Off-canvas, position is the absolute prompt position, not a delta; the
                 // overloads above already add the target position. z is forced to 0.
-                promptTransform.position = new Vector3(offset.x, offset.y, 0);
+                obj.GetComponent<Transform>().position = new Vector3(position.x, position.y, 0);
                 obj.transform.GetChild(0).GetComponent<Sprites.SpriteFloat>().StartMove();
             }
 
@@ -994,8 +992,8 @@ namespace Lorlara
         /// </summary>
         public int TimeToButtons(float time)
         {
-            int b = (int)(time / 60);
-            return (b < 5) ? 5 : b;
+            int minutes = (int)(time / 60);
+            return (minutes < 5) ? 5 : minutes;
         }
 
         public bool IsWoolFull(WoolType woolType)
@@ -1062,9 +1060,8 @@ namespace Lorlara
         {
             if (NextTapBoostExsits()) return false;
             int nextId = activeTapBoostId + 1;
-            string unlock = tapPowerData.dataArray[nextId].Unlock;
 
-            return GameStats.ContainsInt("researched_" + unlock);
+            return GameStats.ContainsInt("researched_" + tapPowerData.dataArray[nextId].Unlock);
         }
 
         /// <summary>
