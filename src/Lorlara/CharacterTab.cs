@@ -121,10 +121,9 @@ namespace Lorlara
 		/// </summary>
 		public void SetupInventoryItems()
         {
-            BoostsData[] boosts = GameManager.Instance.Boosts.dataArray;
-            foreach (BoostsData boost in boosts)
+            foreach (BoostsData boost in GameManager.Instance.Boosts.dataArray)
             {
-                items.Add(new InventoryItem(boost.Title, boost.Id, (float)boost.Speed, (float)boost.Quality, (float)boost.Timeofeffect, (int)boost.Price));
+                items.Add(new InventoryItem(boost.Title, boost.Id, boost.Speed, boost.Quality, boost.Timeofeffect, boost.Price));
             }
             // Stores the empty-slot icon from the first slot's child before any boost icon
             // replaces it; LoadCharacter puts it back into both slots.
@@ -190,27 +189,27 @@ namespace Lorlara
         public void OpenInventory()
         {
             // Destroy to reset
-            bool first = false;
+            bool keptFirst = false;
             AudioManager.instance.PlaySound(FxClips.Click);
             // Keeps the first child of the content, which acts as a template or header, and
             // destroys the rest before rebuilding.
             foreach (Transform child in inventoryContent)
             {
-                if (first)
+                if (keptFirst)
                 {
                     Destroy(child.gameObject);
                     continue;
                 }
-                first = true;
+                keptFirst = true;
             }
             if (inventory.Count > 0)
             {
                 foreach (InventoryItem item in inventory)
                 {
-                    Button i = Instantiate(inventoryUi, inventoryContent).GetComponent<Button>();
+                    Button itemButton = Instantiate(inventoryUi, inventoryContent).GetComponent<Button>();
                     // Each button captures its own item, so the click boosts the character that is
                     // active when it is pressed.
-                    i.GetComponent<NewInventoryItem>().Setup(item.title, item.time, item.speed, item.quality, item.price, item.sprite, () => { BoostActiveCharacter(item); AudioManager.instance.PlaySound(FxClips.Click); });
+                    itemButton.GetComponent<NewInventoryItem>().Setup(item.title, item.time, item.speed, item.quality, item.price, item.sprite, () => { BoostActiveCharacter(item); AudioManager.instance.PlaySound(FxClips.Click); });
                 }
             }
             inventoryParent.SetActive(true);
@@ -342,7 +341,7 @@ namespace Lorlara
         {
             // True when the same character is loaded again; PlaySelectSound is then told not to
             // bypass the one-second delay.
-            bool playSound = (activeCharacter == character);
+            bool sameCharacter = (activeCharacter == character);
             activeCharacter = character;
             characterName.text = character.name.ToUpper();
             characterPortrait.sprite = character.portrait;
@@ -381,7 +380,7 @@ namespace Lorlara
             // The first load after a boost or after startup makes no sound.
             if (!firstSelection)
             {
-                PlaySelectSound(character.selectSound, !playSound);
+                PlaySelectSound(character.selectSound, !sameCharacter);
             }
             firstSelection = false;
 
@@ -436,11 +435,11 @@ namespace Lorlara
         /// <summary>
         /// Matches by title and returns null when nothing matches, which clears the slot image.
         /// </summary>
-        Sprite GetBoostIcon(string boostId)
+        Sprite GetBoostIcon(string boostTitle)
         {
             foreach (InventoryItem item in items)
             {
-                if (item.title == boostId)
+                if (item.title == boostTitle)
                 {
                     return item.sprite;
                 }
@@ -620,25 +619,25 @@ namespace Lorlara
                 {
                     case CharacterType.Granddad:
 
-                        return (int)grandpaData.dataArray[(level)].Cost;
+                        return grandpaData.dataArray[(level)].Cost;
                     case CharacterType.Dad:
-                        return (int)dadData.dataArray[(level)].Cost;
+                        return dadData.dataArray[(level)].Cost;
 
                     case CharacterType.Grandma:
 
-                        return (int)grandmaData.dataArray[(level)].Cost;
+                        return grandmaData.dataArray[(level)].Cost;
 
                     case CharacterType.MC:
 
-                        return (int)mcData.dataArray[(level)].Cost;
+                        return mcData.dataArray[(level)].Cost;
 
                     case CharacterType.Mum:
 
-                        return (int)mumData.dataArray[(level)].Cost;
+                        return mumData.dataArray[(level)].Cost;
 
                     case CharacterType.Brother:
 
-                        return (int)brotherData.dataArray[(level)].Cost;
+                        return brotherData.dataArray[(level)].Cost;
 
                     default:
                         return 0;
@@ -657,87 +656,87 @@ namespace Lorlara
                 switch (characterType)
                 {
                     case CharacterType.Granddad:
-                        int i = (int)grandpaData.dataArray[(level)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 1)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 2)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 3)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 4)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 5)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 6)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 7)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 8)].Cost;
-                        i += (int)grandpaData.dataArray[(level + 9)].Cost;
+                        int grandpaCost = grandpaData.dataArray[(level)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 1)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 2)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 3)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 4)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 5)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 6)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 7)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 8)].Cost;
+                        grandpaCost += grandpaData.dataArray[(level + 9)].Cost;
 
-                        return i;
+                        return grandpaCost;
                     case CharacterType.Dad:
-                        int j = (int)dadData.dataArray[(level)].Cost;
-                        j += (int)dadData.dataArray[(level + 1)].Cost;
-                        j += (int)dadData.dataArray[(level + 2)].Cost;
-                        j += (int)dadData.dataArray[(level + 3)].Cost;
-                        j += (int)dadData.dataArray[(level + 4)].Cost;
-                        j += (int)dadData.dataArray[(level + 5)].Cost;
-                        j += (int)dadData.dataArray[(level + 6)].Cost;
-                        j += (int)dadData.dataArray[(level + 7)].Cost;
-                        j += (int)dadData.dataArray[(level + 8)].Cost;
-                        j += (int)dadData.dataArray[(level + 9)].Cost;
+                        int dadCost = dadData.dataArray[(level)].Cost;
+                        dadCost += dadData.dataArray[(level + 1)].Cost;
+                        dadCost += dadData.dataArray[(level + 2)].Cost;
+                        dadCost += dadData.dataArray[(level + 3)].Cost;
+                        dadCost += dadData.dataArray[(level + 4)].Cost;
+                        dadCost += dadData.dataArray[(level + 5)].Cost;
+                        dadCost += dadData.dataArray[(level + 6)].Cost;
+                        dadCost += dadData.dataArray[(level + 7)].Cost;
+                        dadCost += dadData.dataArray[(level + 8)].Cost;
+                        dadCost += dadData.dataArray[(level + 9)].Cost;
 
-                        return j;
+                        return dadCost;
 
                     case CharacterType.Grandma:
-                        int k = (int)grandmaData.dataArray[(level)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 1)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 2)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 3)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 4)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 5)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 6)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 7)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 8)].Cost;
-                        k += (int)grandmaData.dataArray[(level + 9)].Cost;
+                        int grandmaCost = grandmaData.dataArray[(level)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 1)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 2)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 3)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 4)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 5)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 6)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 7)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 8)].Cost;
+                        grandmaCost += grandmaData.dataArray[(level + 9)].Cost;
 
-                        return k;
+                        return grandmaCost;
 
                     case CharacterType.MC:
-                        int l = (int)mcData.dataArray[(level)].Cost;
-                        l += (int)mcData.dataArray[(level + 1)].Cost;
-                        l += (int)mcData.dataArray[(level + 2)].Cost;
-                        l += (int)mcData.dataArray[(level + 3)].Cost;
-                        l += (int)mcData.dataArray[(level + 4)].Cost;
-                        l += (int)mcData.dataArray[(level + 5)].Cost;
-                        l += (int)mcData.dataArray[(level + 6)].Cost;
-                        l += (int)mcData.dataArray[(level + 7)].Cost;
-                        l += (int)mcData.dataArray[(level + 8)].Cost;
-                        l += (int)mcData.dataArray[(level + 9)].Cost;
+                        int mcCost = mcData.dataArray[(level)].Cost;
+                        mcCost += mcData.dataArray[(level + 1)].Cost;
+                        mcCost += mcData.dataArray[(level + 2)].Cost;
+                        mcCost += mcData.dataArray[(level + 3)].Cost;
+                        mcCost += mcData.dataArray[(level + 4)].Cost;
+                        mcCost += mcData.dataArray[(level + 5)].Cost;
+                        mcCost += mcData.dataArray[(level + 6)].Cost;
+                        mcCost += mcData.dataArray[(level + 7)].Cost;
+                        mcCost += mcData.dataArray[(level + 8)].Cost;
+                        mcCost += mcData.dataArray[(level + 9)].Cost;
 
-                        return l;
+                        return mcCost;
 
                     case CharacterType.Mum:
-                        int m = (int)mumData.dataArray[(level)].Cost;
-                        m += (int)mumData.dataArray[(level + 1)].Cost;
-                        m += (int)mumData.dataArray[(level + 2)].Cost;
-                        m += (int)mumData.dataArray[(level + 3)].Cost;
-                        m += (int)mumData.dataArray[(level + 4)].Cost;
-                        m += (int)mumData.dataArray[(level + 5)].Cost;
-                        m += (int)mumData.dataArray[(level + 6)].Cost;
-                        m += (int)mumData.dataArray[(level + 7)].Cost;
-                        m += (int)mumData.dataArray[(level + 8)].Cost;
-                        m += (int)mumData.dataArray[(level + 9)].Cost;
+                        int mumCost = mumData.dataArray[(level)].Cost;
+                        mumCost += mumData.dataArray[(level + 1)].Cost;
+                        mumCost += mumData.dataArray[(level + 2)].Cost;
+                        mumCost += mumData.dataArray[(level + 3)].Cost;
+                        mumCost += mumData.dataArray[(level + 4)].Cost;
+                        mumCost += mumData.dataArray[(level + 5)].Cost;
+                        mumCost += mumData.dataArray[(level + 6)].Cost;
+                        mumCost += mumData.dataArray[(level + 7)].Cost;
+                        mumCost += mumData.dataArray[(level + 8)].Cost;
+                        mumCost += mumData.dataArray[(level + 9)].Cost;
 
-                        return m;
+                        return mumCost;
 
                     case CharacterType.Brother:
-                        int n = (int)brotherData.dataArray[(level)].Cost;
-                        n += (int)brotherData.dataArray[(level + 1)].Cost;
-                        n += (int)brotherData.dataArray[(level + 2)].Cost;
-                        n += (int)brotherData.dataArray[(level + 3)].Cost;
-                        n += (int)brotherData.dataArray[(level + 4)].Cost;
-                        n += (int)brotherData.dataArray[(level + 5)].Cost;
-                        n += (int)brotherData.dataArray[(level + 6)].Cost;
-                        n += (int)brotherData.dataArray[(level + 7)].Cost;
-                        n += (int)brotherData.dataArray[(level + 8)].Cost;
-                        n += (int)brotherData.dataArray[(level + 9)].Cost;
+                        int brotherCost = brotherData.dataArray[(level)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 1)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 2)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 3)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 4)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 5)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 6)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 7)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 8)].Cost;
+                        brotherCost += brotherData.dataArray[(level + 9)].Cost;
 
-                        return n;
+                        return brotherCost;
 
                     default:
                         return 0;
