@@ -346,14 +346,14 @@ namespace Lorlara
         {
             t.CallTextBox(new Vector3(0, 0, 0), "Press the level icon on the character next to the grandfather.");
             grandfather.GetWorker().GetProgressBar().ShowLevelIcon();
-            Button b = grandfather.GetWorker().GetProgressBar().GetLevelUpButton();
+            Button levelUpButton = grandfather.GetWorker().GetProgressBar().GetLevelUpButton();
             // The level button sits inside a world-space progress bar. An empty GameObject at its
-            // position is used as the prompt target, and the prompt offset is fixed.
+            // position is used as the prompt target, and the prompt position is fixed.
             spawnedTouchPrompt = new GameObject();
-            spawnedTouchPrompt.transform.position = b.transform.position; //hack for touch prompt coordinates
+            spawnedTouchPrompt.transform.position = levelUpButton.transform.position; //hack for touch prompt coordinates
             GameManager.Instance.PromptTouch(spawnedTouchPrompt, new Vector2(-10.55f, -2.28f));
-            b.onClick.AddListener(skipStepAction);
-            b.onClick.AddListener(() => { t.RemoveListener(b, skipStepAction); });
+            levelUpButton.onClick.AddListener(skipStepAction);
+            levelUpButton.onClick.AddListener(() => { t.RemoveListener(levelUpButton, skipStepAction); });
         }
 
         private void Step15()
@@ -363,45 +363,45 @@ namespace Lorlara
             Destroy(spawnedTouchPrompt);
             Button upgrade = grandfather.GetWorker().GetProgressBar().GetLevelUpButton();
             GameManager.Instance.RemoveTouchPrompt(upgrade.gameObject);
-            // These local buttons hide the coins/buttons fields of the same name. Only the upgrade
-            // buttons of the character tab are wired here.
-            Button coins = GameManager.Instance.GetUserInterface().charTab.GetUpgradeCoinButton();
-            Button buttons = GameManager.Instance.GetUserInterface().charTab.GetUpgradeButtonsButton();
+            // Only the upgrade buttons of the character tab are wired here, not the coins/buttons
+            // fields.
+            Button upgradeCoins = GameManager.Instance.GetUserInterface().charTab.GetUpgradeCoinButton();
+            Button upgradeButtons = GameManager.Instance.GetUserInterface().charTab.GetUpgradeButtonsButton();
             // Either purchase button advances and closes the tab. Each one strips the listeners
             // from both buttons, so buying with the other currency later cannot skip a step twice.
-            coins.onClick.AddListener(skipStepAction);
-            coins.onClick.AddListener(closeTabAction);
-            coins.onClick.AddListener(() => { t.RemoveListener(coins, skipStepAction); });
-            coins.onClick.AddListener(() => { t.RemoveListener(buttons, skipStepAction); });
-            coins.onClick.AddListener(() => { t.RemoveListener(coins, closeTabAction); });
-            coins.onClick.AddListener(() => { t.RemoveListener(buttons, closeTabAction); });
+            upgradeCoins.onClick.AddListener(skipStepAction);
+            upgradeCoins.onClick.AddListener(closeTabAction);
+            upgradeCoins.onClick.AddListener(() => { t.RemoveListener(upgradeCoins, skipStepAction); });
+            upgradeCoins.onClick.AddListener(() => { t.RemoveListener(upgradeButtons, skipStepAction); });
+            upgradeCoins.onClick.AddListener(() => { t.RemoveListener(upgradeCoins, closeTabAction); });
+            upgradeCoins.onClick.AddListener(() => { t.RemoveListener(upgradeButtons, closeTabAction); });
             
-            buttons.onClick.AddListener(skipStepAction);
-            buttons.onClick.AddListener(closeTabAction);
-            buttons.onClick.AddListener(() => { t.RemoveListener(coins, skipStepAction); });
-            buttons.onClick.AddListener(() => { t.RemoveListener(buttons, skipStepAction); });
-            buttons.onClick.AddListener(() => { t.RemoveListener(coins, closeTabAction); });
-            buttons.onClick.AddListener(() => { t.RemoveListener(buttons, closeTabAction); });
+            upgradeButtons.onClick.AddListener(skipStepAction);
+            upgradeButtons.onClick.AddListener(closeTabAction);
+            upgradeButtons.onClick.AddListener(() => { t.RemoveListener(upgradeCoins, skipStepAction); });
+            upgradeButtons.onClick.AddListener(() => { t.RemoveListener(upgradeButtons, skipStepAction); });
+            upgradeButtons.onClick.AddListener(() => { t.RemoveListener(upgradeCoins, closeTabAction); });
+            upgradeButtons.onClick.AddListener(() => { t.RemoveListener(upgradeButtons, closeTabAction); });
 
-            GameManager.Instance.PromptTouch(coins.gameObject);
+            GameManager.Instance.PromptTouch(upgradeCoins.gameObject);
         }
 
         private void Step16()
         {
-            // This refers to the coins field, not the local button from Step15.
+            // This refers to the coins field, not the upgrade coin button from Step15.
             GameManager.Instance.RemoveTouchPrompt(coins.gameObject);
             camMovement.MoveToTarget(new Vector3(-11, -2, 0), 1);
             DisableCol(StationType.Spin, false);
             t.CallTextBox(new Vector3(0, 0, 0), "See how the upgraded character will work by themseleves!");
-            Button b = t.ui.GetButton(UIKey.FirstResearchButton);
-            b.onClick.AddListener(skipStepAction);
-            b.onClick.AddListener(() => { t.RemoveListener(b, skipStepAction); });
-            b.onClick.AddListener(closeTabAction);
-            b.onClick.AddListener(() => { t.RemoveListener(b, closeTabAction); });
+            Button button = t.ui.GetButton(UIKey.FirstResearchButton);
+            button.onClick.AddListener(skipStepAction);
+            button.onClick.AddListener(() => { t.RemoveListener(button, skipStepAction); });
+            button.onClick.AddListener(closeTabAction);
+            button.onClick.AddListener(() => { t.RemoveListener(button, closeTabAction); });
             // The prompt on Granddad is shown again so the player can see him work unaided after
             // the upgrade.
             TouchGrandad();
-            GameManager.Instance.PromptTouch(b.gameObject, 1.5f);          
+            GameManager.Instance.PromptTouch(button.gameObject, 1.5f);          
         }
 
         private void Step17()
@@ -435,17 +435,17 @@ namespace Lorlara
             t.ui.ShowUI(UIKey.QueBar);
             t.ui.ShowUI(UIKey.WoolIcon);
             t.ui.ShowUI(UIKey.ShopButton);
-            var b = t.ui.GetButton(UIKey.ShopButton);
-            GameManager.Instance.PromptTouch(b.gameObject);
-            b.onClick.AddListener(skipStepAction);
-            b.onClick.AddListener(() => { t.RemoveListener(b, skipStepAction); });
+            var shopButton = t.ui.GetButton(UIKey.ShopButton);
+            GameManager.Instance.PromptTouch(shopButton.gameObject);
+            shopButton.onClick.AddListener(skipStepAction);
+            shopButton.onClick.AddListener(() => { t.RemoveListener(shopButton, skipStepAction); });
             t.CallTextBox(new Vector3(0, 0, 0), "Tap on the shop icon.");
         }
 
         private void Step21()
         {
-            var b = t.ui.GetButton(UIKey.ShopButton);
-            GameManager.Instance.RemoveTouchPrompt(b.gameObject);
+            var shopButton = t.ui.GetButton(UIKey.ShopButton);
+            GameManager.Instance.RemoveTouchPrompt(shopButton.gameObject);
             // Tab 1 is the shop tab used for the sheep upgrade. The other tabs are hidden and the
             // close button is removed, so the player can only upgrade.
             shop.ChangeTab(1);
