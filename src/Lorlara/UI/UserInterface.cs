@@ -166,7 +166,7 @@ namespace Lorlara.UI
             int currentXpInLevel = value - this.groundXp;
             int targetXpInLevel = this.targetXp - this.groundXp;
 
-            xpFill.fillAmount = (float)currentXpInLevel / (float)targetXpInLevel;
+            xpFill.fillAmount = (float)currentXpInLevel / targetXpInLevel;
         }
 
         private void UpdateLevelInfo(int xp)
@@ -456,18 +456,18 @@ namespace Lorlara.UI
             coinWindowPulse = StartCoroutine(LoadCurrencyLoop(time, newScaleFactor, fromCoins, toCoins, fromColour, toColour, coinsWindow, coins, Currency.Coins));
        }
 
-       public void LoadButtons(float time, float newScaleFactor, int fromCoins, int toCoins, Color fromColour, Color toColour){
+       public void LoadButtons(float time, float newScaleFactor, int fromButtons, int toButtons, Color fromColour, Color toColour){
             if (buttonsWindow == null)
                 return;
 
             if (buttonWindowPulse != null)
                 StopCoroutine (buttonWindowPulse);
                 
-            buttonWindowPulse = StartCoroutine(LoadCurrencyLoop(time, newScaleFactor, fromCoins, toCoins, fromColour, toColour, buttonsWindow, buttons, Currency.Buttons));
+            buttonWindowPulse = StartCoroutine(LoadCurrencyLoop(time, newScaleFactor, fromButtons, toButtons, fromColour, toColour, buttonsWindow, buttons, Currency.Buttons));
        }
 
 
-        IEnumerator LoadCurrencyLoop (float time, float newScaleFactor, int fromCoins, int toCoins, Color fromColour, Color toColour, GameObject window, Text currencyDisplay, Currency currency){
+        IEnumerator LoadCurrencyLoop (float time, float newScaleFactor, int fromCount, int toCount, Color fromColour, Color toColour, GameObject window, Text currencyDisplay, Currency currency){
             float range = 0;
             float currencyCount = 0f;
 
@@ -475,7 +475,7 @@ namespace Lorlara.UI
                 range += Time.deltaTime / time;
 
                 window.transform.localScale = Vector3.Lerp(scaleFactor,scaleFactor * newScaleFactor, coinsWindowScaleCurve.Evaluate(range));
-                currencyCount = Mathf.Lerp(fromCoins,toCoins, range);
+                currencyCount = Mathf.Lerp(fromCount,toCount, range);
                 if (currency == Currency.Coins)
                 {
                     SetCoins(Mathf.RoundToInt(currencyCount));
