@@ -191,10 +191,10 @@ public class TimeSimulation : MonoBehaviour
         // items CheckQueue has already pulled out.
         if(queue.Count > 0)
         {
-            foreach(string q in queue)
+            foreach(string designId in queue)
             {
-                Debug.Log("Item in queue: " + q);
-                designer.ForceDesignToQueue(q);
+                Debug.Log("Item in queue: " + designId);
+                designer.ForceDesignToQueue(designId);
             }
         }
     }
@@ -233,13 +233,13 @@ public class TimeSimulation : MonoBehaviour
             return;
         }
 
-        int t = designer.GetResearchTapsNeededForAnItem(design.id);
+        int tapsNeeded = designer.GetResearchTapsNeededForAnItem(design.id);
         int works = design.works;
-        int diff = t - works;
+        int diff = tapsNeeded - works;
 
         // If the bank cannot cover the remaining taps, the bank is added to progress; otherwise
-        // progress is capped at exactly t. The research bank is never reduced, since only one item
-        // is simulated.
+        // progress is capped at exactly tapsNeeded. The research bank is never reduced, since only
+        // one item is simulated.
         if (researchWorks < diff)
         {
             design.works = researchWorks + works;
@@ -248,7 +248,7 @@ public class TimeSimulation : MonoBehaviour
         }
         else
         {
-            design.works = t;
+            design.works = tapsNeeded;
             simulatedDesigns.Add(design);
         }
     }
@@ -284,9 +284,9 @@ public class TimeSimulation : MonoBehaviour
             return;
         }
 
-        int t = designer.GetTapsNeededForAnItem(qaDesign.id);
+        int tapsNeeded = designer.GetTapsNeededForAnItem(qaDesign.id);
         int works = qaDesign.works;
-        int diff = t - works;
+        int diff = tapsNeeded - works;
 
         // The bank falls short: the item keeps partial progress and blocks the station for the
         // rest of the simulation.
@@ -300,7 +300,7 @@ public class TimeSimulation : MonoBehaviour
         else
         {
             qaWorks -= diff;
-            qaDesign.works = t;
+            qaDesign.works = tapsNeeded;
 
             // A finished item counts toward an active order that still needs items, and is then
             // left out of simulatedDesigns entirely.
@@ -359,9 +359,9 @@ public class TimeSimulation : MonoBehaviour
             return;
         }
 
-        int t = designer.GetTapsNeededForAnItem(simulatingDesign.id);
+        int tapsNeeded = designer.GetTapsNeededForAnItem(simulatingDesign.id);
         int works = simulatingDesign.works;
-        int diff = t - works;
+        int diff = tapsNeeded - works;
 
         if (knitWorks < diff)
         {
@@ -373,7 +373,7 @@ public class TimeSimulation : MonoBehaviour
         else
         {
             knitWorks -= diff;
-            simulatingDesign.works = t;
+            simulatingDesign.works = tapsNeeded;
 
             // Progress resets to 0 because the item starts over at the next station. The remaining
             // knit bank is kept for later items.
@@ -421,9 +421,9 @@ public class TimeSimulation : MonoBehaviour
             return;
         }
 
-        int t = designer.GetTapsNeededForAnItem(simulatingDesign.id);
+        int tapsNeeded = designer.GetTapsNeededForAnItem(simulatingDesign.id);
         int works = simulatingDesign.works;
-        int diff = t - works;
+        int diff = tapsNeeded - works;
 
         if (dyeWorks < diff)
         {
@@ -435,7 +435,7 @@ public class TimeSimulation : MonoBehaviour
         else
         {
             dyeWorks -= diff;
-            simulatingDesign.works = t;
+            simulatingDesign.works = tapsNeeded;
 
             if (!knitStation.holdingItem)
             {
@@ -482,9 +482,9 @@ public class TimeSimulation : MonoBehaviour
             return;
         }
 
-        int t = designer.GetTapsNeededForAnItem(simulatingDesign.id);
+        int tapsNeeded = designer.GetTapsNeededForAnItem(simulatingDesign.id);
         int works = simulatingDesign.works;
-        int diff = t - works;
+        int diff = tapsNeeded - works;
 
         // Spin is the head of the chain. When the spin item stalls, queued items stay queued.
         if (spinWorks < diff)
@@ -497,7 +497,7 @@ public class TimeSimulation : MonoBehaviour
         else
         {
             spinWorks -= diff;
-            simulatingDesign.works = t;
+            simulatingDesign.works = tapsNeeded;
 
             if (!dyeStation.holdingItem)
             {
