@@ -91,7 +91,7 @@ namespace Lorlara {
         [SerializeField] Button x2CoinsButton;
 
         /// <summary>
-        /// This field is never read or assigned in the code shown.
+        /// This field is never read or assigned.
         /// </summary>
         private static UnityEngine.Events.UnityAction sy;
 
@@ -353,13 +353,13 @@ namespace Lorlara {
 			int coinCost = sheep.GetCostOfLevel(sheep.GetUnlockedLevel(type) + 1, Currency.Coins);
 			int buttonCost = sheep.GetCostOfLevel(sheep.GetUnlockedLevel(type) + 1, Currency.Buttons);
 
-            int curLevel = sheep.GetWoolCountForLevel(sheep.GetUnlockedLevel(type) + 1);
-            int prevLevel = sheep.GetWoolCountForLevel(sheep.GetUnlockedLevel(type));
+            int nextCount = sheep.GetWoolCountForLevel(sheep.GetUnlockedLevel(type) + 1);
+            int currentCount = sheep.GetWoolCountForLevel(sheep.GetUnlockedLevel(type));
 
 			// Storage can only be upgraded up to the current sheep level. When storage has caught
 			// up, the row is shown as locked.
 			if(sheep.GetSheepLevel(type) > sheep.GetUnlockedLevel(type)) {
-				UpdateCost(type, coinCost, buttonCost, curLevel, prevLevel);
+				UpdateCost(type, coinCost, buttonCost, nextCount, currentCount);
 				ChangeLockedState(type, false);
 			} else {
 				ChangeLockedState(type, true);
