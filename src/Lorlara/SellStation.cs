@@ -55,7 +55,7 @@ namespace Lorlara
         
         public override void Interact()
         {
-            if (working && (float)timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
+            if (working && timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
             {
                 ProgressWork();
                 timeSinceLastTap = 0;
@@ -110,8 +110,8 @@ namespace Lorlara
         static void CallCustomer()
         {
             // Only an idle sell station is picked.
-            var list = Station.Stations(StationType.Sell).FindAll(station => (station as SellStation).IsIdle());
-            (list[Random.Range(0, list.Count)] as SellStation).WaitForCustomer();
+            var idleStations = Station.Stations(StationType.Sell).FindAll(station => (station as SellStation).IsIdle());
+            (idleStations[Random.Range(0, idleStations.Count)] as SellStation).WaitForCustomer();
         }
 
         void WaitForCustomer()

@@ -29,7 +29,7 @@ namespace Lorlara
         public override void Interact()
         {
             // Taps count only while working, past the tap cooldown and not in the post-work pause.
-            if (working && (float)timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown && !yielding)
+            if (working && timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown && !yielding)
             {
                 TapWork();
                 timeSinceLastTap = 0;
@@ -48,9 +48,9 @@ namespace Lorlara
                 activeWorker.Tapped();
                 TakeWorkFromQueue();
 
-                var numb = GameManager.Instance.GetTapBoost();
+                var tapBoost = GameManager.Instance.GetTapBoost();
                 // Popup shows the current tap boost as a number above the worker.
-                CreateTextPopUp.instance.CreateInstance(workerSpawnpoint.transform.position, 2.5f, numb.ToString(), Vector3.up * 2, 1f, Color.green, 3.5f, true, Color.black, 0.1f);
+                CreateTextPopUp.instance.CreateInstance(workerSpawnpoint.transform.position, 2.5f, tapBoost.ToString(), Vector3.up * 2, 1f, Color.green, 3.5f, true, Color.black, 0.1f);
             }
             else
             {
@@ -73,7 +73,7 @@ namespace Lorlara
         /// </summary>
         protected override void AutoInteract()
         {
-            if (working && (float)timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
+            if (working && timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
             {
                 ProgressWork();
 
