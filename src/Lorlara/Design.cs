@@ -49,10 +49,10 @@ namespace Lorlara {
             // the count doesn't parse, the condition stays empty and the design unlocks at the
             // first check.
             if (data.Unlockconditions.Length >= 2) {
-                int val = 0;
-                if (int.TryParse(data.Unlockconditions[1], out val)) {
+                int requiredCount = 0;
+                if (int.TryParse(data.Unlockconditions[1], out requiredCount)) {
                     unlockCondition = data.Unlockconditions[0];
-                    unlockConditionValue = val;
+                    unlockConditionValue = requiredCount;
                 }
 
             }
@@ -150,18 +150,18 @@ namespace Lorlara {
             }
 
             if (GameStats.ContainsInt(unlockCondition)) {
-                int num = GameStats.GetInt(unlockCondition);
+                int currentCount = GameStats.GetInt(unlockCondition);
 
                 // Reaching the stat count unlocks, announces the icon and grants unlock xp once,
                 // because unlocked short-circuits later calls.
-                if (num >= unlockConditionValue) {
+                if (currentCount >= unlockConditionValue) {
                     Debug.Log("Unlocking: " + this.Title);
                     CallNewItem.instance.Call(Icon);
                     Unlock();
                 } else if (ui) {
                     // Shows the shortfall, e.g. need 10 with 7 produced gives "PRODUCE 3 MORE
                     // <title>s"; an "s" is added unless the title already ends in one.
-                    string lockText = "PRODUCE " + (unlockConditionValue - num) + " MORE " + DesignTitle(unlockCondition);
+                    string lockText = "PRODUCE " + (unlockConditionValue - currentCount) + " MORE " + DesignTitle(unlockCondition);
                     if (lockText[lockText.Length - 1] != 's') {
                         lockText = lockText + "s";
                     }
@@ -234,19 +234,19 @@ namespace Lorlara {
 
             level = GameStats.ContainsInt("level_" + this.Id) ? GameStats.GetInt("level_" + this.Id) : 0;
 
-            int number = GameStats.GetInt(data.Id);
+            int unitsSold = GameStats.GetInt(data.Id);
 
             // Level is integer division of units sold, e.g. 25 sold with 10 per level gives level
             // 2, shown as "3".
-            int levelFromNumber = number / GameManager.Instance.Settings.DesignsPerLevel;
+            int levelFromUnitsSold = unitsSold / GameManager.Instance.Settings.DesignsPerLevel;
 
             // Level up!
-            if (levelFromNumber != level) {
+            if (levelFromUnitsSold != level) {
 
-                NotificationsManager.instance.CallNotification(sprite, "Design leveled up to " + (levelFromNumber + 1) + "!");
+                NotificationsManager.instance.CallNotification(sprite, "Design leveled up to " + (levelFromUnitsSold + 1) + "!");
                 AudioManager.instance.PlaySound(FxClips.LevelUp_Item);
 
-                level = levelFromNumber;
+                level = levelFromUnitsSold;
                 GameStats.Set("level_" + this.Id, level);
             }
         }
