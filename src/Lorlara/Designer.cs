@@ -157,16 +157,16 @@ namespace Lorlara {
                 designRangeUis.Add(content.gameObject);
 
                 for (int j = 0; j < designRanges[i].Designs.Count; j++) {
-                    DesignUI designuiInt = Instantiate(designUi, content).GetComponent<DesignUI>();
+                    DesignUI designUiInstance = Instantiate(designUi, content).GetComponent<DesignUI>();
                     // Only the first design in each range gets the FirstItemButton tag.
-                    designuiInt.SetupDesign(this, designRanges[i].Designs[j], lockedColor, j == 0 ? true : false);
+                    designUiInstance.SetupDesign(this, designRanges[i].Designs[j], lockedColor, j == 0 ? true : false);
 
                     // AttachUi must follow SetupDesign, which resets the UI to locked, so the
                     // loaded state is reapplied on top.
-                    designRanges[i].Designs[j].AttachUi(designuiInt);
+                    designRanges[i].Designs[j].AttachUi(designUiInstance);
 
                     if (i == 0 && j == 0) {
-                        uiManager.SetFirstResearchButton(designuiInt.GetButtonObject());
+                        uiManager.SetFirstResearchButton(designUiInstance.GetButtonObject());
                     }
                 }
 
