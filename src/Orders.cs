@@ -350,17 +350,17 @@ public class Orders : MonoBehaviour
 
     void DelayedLoad()
     {
-        Order save = GameManager.Instance.Persistence.Save.activeOrder;
-        if (save == null)
+        Order savedOrder = GameManager.Instance.Persistence.Save.activeOrder;
+        if (savedOrder == null)
         {
             if (canTakeOrders && GameManager.Instance.Persistence.Save.timeUntilNextOrder > 0) timeUntilNextOrder = GameManager.Instance.Persistence.Save.timeUntilNextOrder;
             Debug.Log("No order found.");
             return;
         }
-        save.design = Designer.instance.GetDesign(save.designId);
+        savedOrder.design = Designer.instance.GetDesign(savedOrder.designId);
 
-        NewOrderIn(save);
-        if (save.amountMade >= save.amountNeeded)
+        NewOrderIn(savedOrder);
+        if (savedOrder.amountMade >= savedOrder.amountNeeded)
         {
             CompleteOrder();
         }
