@@ -186,9 +186,7 @@ namespace Lorlara
 
             byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(strB.ToString()));
 
-            string checksum = Encoding.UTF8.GetString(bytes);
-
-            return checksum;
+            return Encoding.UTF8.GetString(bytes);
         }
 
         string GenerateChecksum(ActiveProgressSave progress)
@@ -200,9 +198,7 @@ namespace Lorlara
 
             byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(strB.ToString()));
 
-            string checksum = Encoding.UTF8.GetString(bytes);
-
-            return checksum;
+            return Encoding.UTF8.GetString(bytes);
         }
 
         /// <summary>
