@@ -5,20 +5,19 @@ using UnityEngine.UI;
 
 public class ImageColLerp : MonoBehaviour
 {
-	Image text;
+	Image image;
 	public Color lerpColor = Color.white;
 	public Color lerpColor2 = new Color(0.9f,0.1f,0.2f,1f);
 	public float time = 1f;
 
 	void Awake()
 	{
-		text = GetComponent<Image>();
+		image = GetComponent<Image>();
 	}
 
 	void Update () {
 		// PingPong bounces between 0 and time, so the colour only reaches lerpColor when time is
 		// 1; larger values overshoot and clamp.
-		Color tileColor = Color.Lerp(lerpColor2, lerpColor, Mathf.PingPong(Time.time,time));
-		text.color = tileColor;
+		image.color = Color.Lerp(lerpColor2, lerpColor, Mathf.PingPong(Time.time,time));
 	}
 }
