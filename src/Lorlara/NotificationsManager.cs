@@ -70,22 +70,22 @@ namespace Lorlara
 
         public Button CallNotification(Sprite icon, string message)
         {
-            GameObject card = Instantiate(notificationPrefab) as GameObject;
-            card.transform.parent = this.transform;
-            card.transform.localScale = scaleFactor;
+            GameObject cardObject = Instantiate(notificationPrefab);
+            cardObject.transform.parent = this.transform;
+            cardObject.transform.localScale = scaleFactor;
 
-            NotificationCard _card = card.GetComponent<NotificationCard>();
-            _card.SetUpCard(icon, message, _card.offScreenPos);
+            NotificationCard card = cardObject.GetComponent<NotificationCard>();
+            card.SetUpCard(icon, message, card.offScreenPos);
 
-            cards.Add(_card);
+            cards.Add(card);
 
             // A suppressed card is still created and its decay coroutine still runs. Only its
             // button is destroyed, and the card is dropped from sorting and kept off screen.
             if(allowNotifcations == false || PlayerProgression.instance.AllowNotifications == false)
             {
-                Destroy(_card.button.gameObject);
-                cards.Remove(_card);
-                _card.UpdateTarget(_card.offScreenPos);
+                Destroy(card.button.gameObject);
+                cards.Remove(card);
+                card.UpdateTarget(card.offScreenPos);
             }
 
             if(allowNotifcations && message.Contains("Researched"))
@@ -95,7 +95,7 @@ namespace Lorlara
                 Analytics.DesignResearched(message.Remove(0, 10));
             }
 
-            return _card.button;
+            return card.button;
         }
 
         public void RemoveNotification(NotificationCard cardToRemove)
