@@ -80,13 +80,13 @@ namespace Lorlara
             PlayerPrefs.SetFloat(fxVolName, FxVol);
         }
 
-        public void UpdateMusic(Slider value)
+        public void UpdateMusic(Slider slider)
         {
-            musicVol = value.value;
+            musicVol = slider.value;
         }
-        public void UpdateFx(Slider value)
+        public void UpdateFx(Slider slider)
         {
-            FxVol = value.value;
+            FxVol = slider.value;
         }
     }
 

@@ -133,9 +133,9 @@ namespace Lorlara
             textBox.SetActive(false);
         }
 
-        public void RemoveListener(Button b, UnityAction a)
+        public void RemoveListener(Button button, UnityAction action)
         {
-            b.onClick.RemoveListener(a);
+            button.onClick.RemoveListener(action);
         }
     }
 }
