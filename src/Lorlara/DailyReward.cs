@@ -33,8 +33,7 @@ namespace Lorlara
             // Stored at midnight, so a reward falls due once the calendar day changes: saved
             // today, a login tomorrow at 00:05 gives Days = 1.
             date = new System.DateTime(date.Year,date.Month, date.Day, 0, 0, 0);
-            string stringDate = Convert.ToString(date);
-            PlayerPrefs.SetString(timeName, stringDate);
+            PlayerPrefs.SetString(timeName, Convert.ToString(date));
         }
     }
 }

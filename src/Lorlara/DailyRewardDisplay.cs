@@ -44,8 +44,7 @@ namespace Lorlara
 				GameObject go = new GameObject("Reward Icon");
 				go.transform.parent = rewardIconRoot.transform;
 				go.transform.localScale = new Vector3(1,1,1);
-				Image icon = go.AddComponent<Image>();
-				icon.sprite = newIcons[i];
+				go.AddComponent<Image>().sprite = newIcons[i];
 			}
 		}
 	}
