@@ -32,7 +32,7 @@ namespace Lorlara
         /// </summary>
         public override void Interact()
         {
-            if (working && (float)timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
+            if (working && timeSinceLastTap >= GameManager.Instance.Settings.CharacterTapCooldown)
             {
                 TapWork();
 
