@@ -68,9 +68,9 @@ namespace UnityEngine
             foreach (Component c in source.components)
                 if (!(c is Transform))
                 {
-                    Component cc = copy.Attach(c.GetType());
-                    map[c] = cc;
-                    pairs.Add(new[] { c, cc });
+                    Component componentCopy = copy.Attach(c.GetType());
+                    map[c] = componentCopy;
+                    pairs.Add(new[] { c, componentCopy });
                 }
             foreach (Transform child in source.transform.children)
             {
