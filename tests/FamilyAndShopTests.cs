@@ -1,8 +1,8 @@
 namespace Lorlara.Tests
 {
     /// <summary>
-    /// Jobs 7, 8, 9 and 17 (sheep and wool, characters, shop, achievements), each played on a save
-    /// that finished the first-play tutorial.
+    /// Sheep and wool, characters, the shop and achievements, each played on a save that finished
+    /// the first-play tutorial.
     /// </summary>
     public class FamilyAndShopTests
     {

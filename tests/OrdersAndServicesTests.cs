@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 namespace Lorlara.Tests
 {
     /// <summary>
-    /// Jobs 10, 11, 12, 14, 15, 16 and 19: orders, the boost ad, time away, notifications, options,
-    /// rating the app and the daily login state.
+    /// Orders, the boost ad, time away, notifications, options, rating the app and the daily login
+    /// state.
     /// </summary>
     public class OrdersAndServicesTests
     {

@@ -1,8 +1,8 @@
 namespace Lorlara.Tests
 {
     /// <summary>
-    /// Jobs 4, 5, 6 and 18: the designer and research, production, selling and decorations, each
-    /// played on a save that finished the first-play tutorial.
+    /// The designer and research, production, selling and decorations, each played on a save that
+    /// finished the first-play tutorial.
     /// </summary>
     public class ProductionTests
     {

@@ -5,7 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 namespace Lorlara.Tests
 {
     /// <summary>
-    /// Jobs 1, 2, 3 and 13: the start, the first-play tutorial, the step tutorial and saving.
+    /// The start, the first-play tutorial, the step tutorial and saving.
     /// </summary>
     public class StartAndSaveTests
     {
