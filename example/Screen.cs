@@ -260,11 +260,10 @@ namespace Lorlara.Host
                     go.name = baseName;
                     continue;
                 }
-                DesignUI design = go.GetComponent<DesignUI>();
-                if (design != null)
+                DesignUI designUi = go.GetComponent<DesignUI>();
+                if (designUi != null)
                 {
-                    object d = typeof(DesignUI).GetField("design", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(design);
-                    go.name = ((Design)d).Id;
+                    go.name = ((Design)typeof(DesignUI).GetField("design", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(designUi)).Id;
                     continue;
                 }
                 if (go.GetComponent<NotificationCard>() != null)
