@@ -239,8 +239,7 @@ namespace Lorlara.Host
         static void BuildOrders()
         {
             GameObject box = orderBox = Watch(Obj("OrderBox", orders.transform, 12, 0));
-            SpriteRenderer boxSprite = box.AddComponent<SpriteRenderer>();
-            boxSprite.sprite = Spr("order_box");
+            box.AddComponent<SpriteRenderer>().sprite = Spr("order_box");
             Box(box, 2.5f, 2.5f);
             OrdersBox ordersBox = box.AddComponent<OrdersBox>();
             Set(ordersBox, "orders", orders);
