@@ -161,14 +161,14 @@ namespace Lorlara.Tests
                 p.ActiveSave.queue.Add("de_woolpants");
                 p.SaveGameData();
 
-                GamePersistence q = new GamePersistence();
-                Assert.True(q.SaveFileExists());
-                ProgressSave loaded = q.LoadGameData();
-                Assert.True(q.GameLoadedCorrectly);
+                GamePersistence reader = new GamePersistence();
+                Assert.True(reader.SaveFileExists());
+                ProgressSave loaded = reader.LoadGameData();
+                Assert.True(reader.GameLoadedCorrectly);
                 Assert.Equal((1234, 56, 78), (loaded.coins, loaded.buttons, loaded.exp));
                 Assert.Equal(7, loaded.stats.intStats["character_Dad"]);
-                Assert.Equal(("de_woolsocks", StationType.Knit, 3), (q.ActiveSave.savedActiveDesigns[0].id, q.ActiveSave.savedActiveDesigns[0].station, q.ActiveSave.savedActiveDesigns[0].works));
-                Assert.Equal(new[] { "de_woolpants" }, q.ActiveSave.queue);
+                Assert.Equal(("de_woolsocks", StationType.Knit, 3), (reader.ActiveSave.savedActiveDesigns[0].id, reader.ActiveSave.savedActiveDesigns[0].station, reader.ActiveSave.savedActiveDesigns[0].works));
+                Assert.Equal(new[] { "de_woolpants" }, reader.ActiveSave.queue);
 
                 string file = Path.Combine(Application.persistentDataPath, "Core/game_progress.shpp");
                 Func<ProgressSave> read = () => { using var s = File.OpenRead(file); return (ProgressSave)new BinaryFormatter().Deserialize(s); };
@@ -177,20 +177,20 @@ namespace Lorlara.Tests
                 ProgressSave edited = read();
                 edited.coins = 999999;
                 write(edited);
-                GamePersistence r = new GamePersistence();
-                Assert.NotEqual(999999, r.LoadGameData().coins);
-                Assert.False(r.GameLoadedCorrectly);
+                GamePersistence refused = new GamePersistence();
+                Assert.NotEqual(999999, refused.LoadGameData().coins);
+                Assert.False(refused.GameLoadedCorrectly);
                 // The refused load still leaves a save that can be written.
-                r.SaveGameData();
+                refused.SaveGameData();
 
                 // Another version, with a checksum that fits it.
                 edited.coins = 1234;
                 edited.version = "2";
-                edited.checksum = (string)typeof(GamePersistence).GetMethod("GenerateChecksum", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(ProgressSave) }).Invoke(r, new object[] { edited });
+                edited.checksum = (string)typeof(GamePersistence).GetMethod("GenerateChecksum", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(ProgressSave) }).Invoke(refused, new object[] { edited });
                 write(edited);
-                GamePersistence v = new GamePersistence();
-                Assert.NotEqual(1234, v.LoadGameData().coins);
-                Assert.False(v.GameLoadedCorrectly);
+                GamePersistence foreign = new GamePersistence();
+                Assert.NotEqual(1234, foreign.LoadGameData().coins);
+                Assert.False(foreign.GameLoadedCorrectly);
 
                 // A save cut off part way is refused too, rather than thrown on.
                 File.WriteAllBytes(file, File.ReadAllBytes(file)[..100]);
