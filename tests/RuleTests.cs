@@ -345,7 +345,7 @@ namespace Lorlara.Tests
                 coins -= tiers[i].Cost;
                 Assert.Equal(coins, gm.Coins);
             }
-            Assert.True(gm.NextTapBoostExsits());
+            Assert.True(gm.NoNextTapBoost());
             Assert.False(gm.CanBuyNextTapBoost());
             Assert.Equal(0, gm.CostOfNextTapPower());
             gm.PurchaseNextTapBoost();

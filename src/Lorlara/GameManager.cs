@@ -1032,7 +1032,7 @@ namespace Lorlara
         /// Returns true when activeTapBoostId + 1 is past the end of the tier table. With 3 tiers
         /// and id 2, nextId 3 gives true, so the callers below return false or 0.
         /// </summary>
-        public bool NextTapBoostExsits()
+        public bool NoNextTapBoost()
         {
             int nextId = activeTapBoostId + 1;
             return tapPowerData.dataArray.Length <= nextId;
@@ -1040,14 +1040,14 @@ namespace Lorlara
 
         public bool CanBuyNextTapBoost()
         {
-            if (NextTapBoostExsits()) return false;
+            if (NoNextTapBoost()) return false;
             int nextId = activeTapBoostId + 1;
             return HasCoins(tapPowerData.dataArray[nextId].Cost);
         }
 
         public int CostOfNextTapPower()
         {
-            if (NextTapBoostExsits()) return 0;
+            if (NoNextTapBoost()) return 0;
             int nextId = activeTapBoostId + 1;
             return tapPowerData.dataArray[nextId].Cost;
         }
@@ -1058,7 +1058,7 @@ namespace Lorlara
         /// </summary>
         public bool HasUnlockedNextTapBoost()
         {
-            if (NextTapBoostExsits()) return false;
+            if (NoNextTapBoost()) return false;
             int nextId = activeTapBoostId + 1;
 
             return GameStats.ContainsInt("researched_" + tapPowerData.dataArray[nextId].Unlock);
@@ -1066,7 +1066,7 @@ namespace Lorlara
 
         /// <summary>
         /// No bounds check here or in GetNextTapBoost. Callers must first make sure
-        /// NextTapBoostExsits() is false.
+        /// NoNextTapBoost() is false.
         /// </summary>
         public int GetNextTapBoostCost()
         {
